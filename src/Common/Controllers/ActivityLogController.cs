@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+using WelnoVo.Common.Interfaces.Models;
+using WelnoVo.Common.Utilities.Formatters;
+using WelnoVo.Model;
+
+namespace WelnoVo.Common.Controllers {
+    public class ActivityLogController {
+        private static Lazy<ActivityLogController> myInstance = new Lazy<ActivityLogController>(() => new ActivityLogController());
+        public static ActivityLogController Instance => myInstance.Value;
+
+        private ActivityLogController() {
+        }
+
+        public async Task<List<ActivityLogModel>> GetAllActivityLogsAsync() {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder("{0}/activitylogs/list/")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetActivityLogsByClientIDAsync(int theClientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/activitylogs/list/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<int> GetClientCheckInCount(int clientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/count/get/"}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
+        }
+
+        public async Task<int> GetClientCheckInCountLessThanXDays(int clientID, int dayCount) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/lessThanXDays/count/get/"}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}{dayCount}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return  App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetClientCheckInsByDateRange(int theClientID, IDateRangeModel theDateRangeModel) {
+            HttpContent _HttpContent = App.HTTPHelperService.GetHttpContent(theDateRangeModel);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder($@"{"{0}/clientCheckIns/byDates/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}"), _HttpContent).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetCheckInsByDateRangeAsync(IDateRangeModel theDateRangeModel) {
+            HttpContent _HttpContent = App.HTTPHelperService.GetHttpContent(theDateRangeModel);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder("{0}/clientsCheckedIn/all/get/"), _HttpContent).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetCheckInsByClientIDAsync(int theClientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/all/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetClientCheckInCountAsync(int theClientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/count/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetClientNotes(int theClientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientNotes/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> GetNotesByDateRangeAsync(IDateRangeModel theDateRangeModel) {
+            HttpContent _HttpContent = App.HTTPHelperService.GetHttpContent(theDateRangeModel);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder("{0}/clientNotes/byDateRange/get/"), _HttpContent).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> DeleteActivityLog(int theActivityLogID, int theClientID) {
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/activityLog/delete/"}{Path.DirectorySeparatorChar}{theActivityLogID}{Path.DirectorySeparatorChar}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> AddActivityLogsAsync(IEnumerable<ActivityLogModel> theActivityLogsToAdd) {
+            HttpContent _HttpContent = App.ActivityLogHTTPHelperService.GetHttpContent(theActivityLogsToAdd);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder("{0}/activitylogs/create/"), _HttpContent).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+
+        public async Task<List<ActivityLogModel>> UpdateActivityLogsAsync(IEnumerable<ActivityLogModel> theActivityLogsToAdd) {
+            HttpContent _HttpContent = App.ActivityLogHTTPHelperService.GetHttpContent(theActivityLogsToAdd);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder("{0}/activitylogs/update/"), _HttpContent).ConfigureAwait(false);
+            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+        }
+    }
+}

@@ -1,0 +1,180 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using WelnoVo.Common.CustomAttributes;
+using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Helpers;
+using WelnoVo.Common.Properties;
+using WelnoVo.Common.Sorters;
+using WelnoVo.Model;
+using WelnoVo.ViewModel;
+
+#endregion
+
+namespace WelnoVo.Common.Controls
+{
+    /// <summary>Interaction logic for ReportDonationsControl.xaml</summary>
+    public partial class ReportDonationsControl : BaseReportControl
+    {
+        private ReportDonationsViewModel myViewModel;
+
+        /// <summary>
+        ///     Just overriding this so devs have less guess work as to whether its the IsSelected protected member or
+        ///     SelectedControlActual that needs setting.
+        /// </summary>
+        public override bool IsSelected
+        {
+            get
+            {
+                return myViewModel.IsSelected;
+            }
+            set
+            {
+                myViewModel.IsSelected = value;
+                OnPropertyChanged("IsSelected");
+                ProcessIsSelected();
+            }
+        }
+
+        public ReportDonationsControl()
+        {
+            InitializeComponent();
+            myViewModel = new ReportDonationsViewModel(null, string.Empty);
+            DataContext = myViewModel;
+            myReportType = "Donations";
+        }
+
+        public override void RefreshParentWindowSize()
+        {
+            SetWindowSize?.BeginInvoke(null, null, false, WindowState.Maximized, null, null);
+        }
+
+        public override void OnContentRendered(object theSender, EventArgs theArgs)
+        {
+        }
+
+        public override void Init()
+        {
+            BuildColumnHeaders();
+            RegisterEventHandlers();
+            myViewModel.InitAsync();
+        }
+
+        protected override void RegisterEventHandlers()
+        {
+            RunReport                    += myViewModel.RunReport;
+            myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
+            myViewModel.GetSelectedDonations   += GetSelectedEntries;
+            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+        }
+
+        private List<DonorDonationModel> GetSelectedEntries()
+        {
+            List<DonorDonationModel> list = new();
+            foreach (object item in lvReport.SelectedItems)
+            {
+                list.Add(new(item as DonorDonationModel));
+            }
+            return list;
+        }
+
+        protected override List<string> GetShowColumnHeaders()
+        {
+            if (!IsSelected)
+            {
+                return new();
+            }
+            return ((GridView)lvReport.View).Columns.Select(y => y.Header.ToString()).ToList();
+        }
+
+        protected override void BuildColumnHeaders()
+        {
+            Application.Current.Dispatcher.BeginInvoke(()
+                                             =>
+                    {
+                        GridView gridView = new();
+                        List<PropertyInfo> properties = typeof(DonorDonationModel).GetProperties()
+                                                                       .Where(x =>
+                                                                                  {
+                                                                                      if (!x.CanRead)
+                                                                                      {
+                                                                                          return false;
+                                                                                      }
+                                                                                      if (x.CustomAttributes.Any(y => Equals(y.AttributeType.FullName, typeof(DonorDonationSortOrder).ToString())))
+                                                                                      {
+                                                                                          return x.CustomAttributes.Any(y => Equals(y.AttributeType.FullName, typeof(PropertyDisplayName).ToString()));
+                                                                                      }
+                                                                                      return false;
+                                                                                  }).ToList();
+                        properties.Sort(new CustomSortDonorDonations<PropertyInfo>());
+                        foreach (PropertyInfo info in properties)
+                        {
+                            Attribute attribute = info.GetCustomAttributes()
+                                                      .FirstOrDefault(x => x.GetType()
+                                                                            .Equals(typeof(PropertyDisplayName)));
+                            if (attribute.GetType() == typeof(PropertyDisplayName))
+                            {
+                                var displayAttribute = attribute as PropertyDisplayName;
+                                gridView.Columns.Add(GetGridViewColumn(displayAttribute.DisplayName, info));
+                            }
+                        }
+
+                        gridView.AllowsColumnReorder = true;
+                        lvReport.ToolTip             = "Double-click single item to edit donation or donor.";
+                        lvReport.View                = gridView;
+                    }
+            );
+        }
+
+        protected override void DgReport_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            if (((ListView)sender).SelectedItems.Count > 1)
+            {
+                App.ShowMessageBox("Multiple Donations Selected", "To edit a donor/donation, please selected a single item only.", MessageBoxImage.Asterisk, MessageBoxButton.OK);
+            }
+            else
+            {
+                myViewModel.OpenDonorDonation();
+                e.Handled = true;
+            }
+        }
+
+        private void lvReport_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            myViewModel.RefreshDonationTotals();
+        }
+
+        public override void OnRunReport(object theSender, RunReportEventArgs theArgs)
+        {
+            if (!IsSelected)
+            {
+                return;
+            }
+            theArgs.ReportData  = lvReport.Items;
+            theArgs.ShowColumns = GetShowColumnHeaders();
+            RunReport?.Invoke(this, theArgs);
+        }
+
+        public void OnDisplayUpdateMessage(object theSender, RoutedEventArgs theArgs)
+        {
+            Application.Current.Dispatcher.BeginInvoke(()
+                                             =>
+                    {
+                        Panel.SetZIndex(LabelUpdateMessage, 99);
+                        StoryboardHelper.CreateStoryboard(this, LabelUpdateMessage, LabelUpdateMessage);
+                    }
+            );
+        }
+
+        private void OnUpdateMessageCompleted(object theSender, EventArgs theArgs)
+        {
+            Panel.SetZIndex(LabelUpdateMessage, 0);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Newtonsoft.Json;
+using System;
+
+namespace WelnoVo.Common.Converters {
+    public class CustomJsonBooleanConverter : JsonConverter {
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
+            if (value.GetType() == typeof(Int32)) {
+                writer.WriteValue((int) value);
+                return;
+            }
+
+            if (value.GetType() == typeof(bool)) {
+                writer.WriteValue((bool) value);
+                return;
+            }
+
+            writer.WriteValue(value);
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer) {
+            return reader.Value.ToString() == "1";
+        }
+
+        public override bool CanConvert(Type objectType) {
+            return objectType == typeof(bool);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace WelnoVo.Common.CustomAttributes {
+    public class DonorDonationSortOrder : SortOrderAdvanced {
+        public DonorDonationSortOrder(Type theType, int theValue) : base(theType, theValue) { }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace WelnoVo.Common.CustomAttributes {
+    public class PropInfoIgnore : Attribute {
+        public override string ToString() {
+            return "PropInfoIgnore";
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace WelnoVo.Common.CustomAttributes {
+    public class PropertyDisplayName : Attribute {
+        public string DisplayName { get; }
+
+        public PropertyDisplayName(string theDisplayValue) {
+            DisplayName = theDisplayValue;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace welnovo.Common.ResultObjects
+{
+    internal class UpdatePasswordResult
+    {
+    }
+}

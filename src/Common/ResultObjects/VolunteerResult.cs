@@ -1,0 +1,14 @@
+using WelnoVo.Common.Enums;
+using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
+using WelnoVo.Model;
+
+namespace welnovo.Common.ResultObjects
+{
+    public class VolunteerResult : IVolunteerResult
+    {
+        public VolunteerTimeClockModel Volunteer { get; set; }
+
+        public ResultStatus Status { get; set; }
+        public string Error { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace WelnoVo.Common.Sorters
+{
+    public class CustomSort<T> : IComparer<T>
+    {
+        public int Compare(T x, T y)
+        {
+            var pX = x as System.Reflection.PropertyInfo;
+            var pY = y as System.Reflection.PropertyInfo;
+
+            if (pX == null) return -1;
+            if (pY == null) return 1;
+
+            var sortOrderX = (CustomAttributes.SortOrder)
+                pX.GetCustomAttribute(
+                    typeof(CustomAttributes.SortOrder));
+            var sortOrderY = (CustomAttributes.SortOrder)
+                pY.GetCustomAttribute(
+                    typeof(CustomAttributes.SortOrder));
+
+            if (sortOrderX == null) return -1;
+            if (sortOrderY == null) return 1;
+
+            // If return value 0, sort does not need to be performed
+            if (sortOrderX.Value > sortOrderY.Value) return 1;
+            if (sortOrderX.Value < sortOrderY.Value) return -1;
+            return 0;
+        }
+    }
+}

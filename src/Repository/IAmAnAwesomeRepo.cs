@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace WelnoVo.Repository
+{
+    public interface IAmAnAwesomeRepo<T>
+    {
+        Task<List<T>> GetAllAsync();
+    }
+}
