@@ -5,7 +5,7 @@ namespace WelnoVo.Common
     /// <summary>
     ///     Holds Enumerations for the application
     /// </summary>
-    public class Enums
+    namespace Enums
     {
         /// <summary>
         /// Values for Activity Types Codes to be used for showing changes in Client Details (Activity Logs)

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using WelnoVo.Common.CustomAttributes;
 
 namespace WelnoVo.Model {
-    public class BaseModel<T> where T : INotifyPropertyChanged, new() {
+    public class BaseModel<T> : INotifyPropertyChanged where T : INotifyPropertyChanged, new() {
 
         public BaseModel() { }
 

@@ -1,5 +1,5 @@
 using System.Linq;
-using welnovo.Common.Interfaces.Models;
+using WelnoVo.Common.Interfaces.Models;
 using WelnoVo.Common;
 using WelnoVo.Common.CustomAttributes;
 using Newtonsoft.Json;

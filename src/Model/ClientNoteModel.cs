@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 
 using WelnoVo.Common.Converters;
 using WelnoVo.Common.CustomAttributes;
-using WelnoVo.Common.StaticMethods;
 
 using Newtonsoft.Json;
 

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 using WelnoVo.Common.CustomAttributes;
 using WelnoVo.Common;
 
-using welnovo.Common.Interfaces.Models;
+using WelnoVo.Common.Interfaces.Models;
 using Newtonsoft.Json;
 
 namespace WelnoVo.Model

@@ -1,4 +1,4 @@
-using welnovo.Common.Interfaces.Models;
+using WelnoVo.Common.Interfaces.Models;
 using WelnoVo.Common.CustomAttributes;
 using Newtonsoft.Json;
 using System;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using WelnoVo.Common.Controls;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Helpers;
-using WelnoVo.Model.Models;
 using WelnoVo.ViewModel;
 
 namespace WelnoVo.View

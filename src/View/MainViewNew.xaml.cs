@@ -4,13 +4,11 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WelnoVo.Common.Controls;
-using WelnoVo.Common.Cursors;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Enums;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Helpers;
-using WelnoVo.Common.TypeHelpers;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using WelnoVo.Common.Cursors;
 using WelnoVo.Common.Enums;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;

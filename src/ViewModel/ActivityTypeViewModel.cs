@@ -7,7 +7,6 @@ using WelnoVo.Common.Controllers;
 using WelnoVo.Common.Enums;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
-using WelnoVo.Common.Logger;
 using WelnoVo.Model;
 
 namespace WelnoVo.ViewModel

@@ -2,7 +2,6 @@
 using WelnoVo.Common;
 using WelnoVo.Common.Controllers;
 using WelnoVo.Common.ExtensionMethods;
-using WelnoVo.Common.LogicClasses;
 using WelnoVo.Model;
 using WelnoVo.ViewModel.Helpers;
 using System;
@@ -12,7 +11,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using static WelnoVo.Common.Enums;
+using WelnoVo.Common.Enums;
 
 namespace WelnoVo.ViewModel
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using WelnoVo.Common.Enums;
-using WelnoVo.Common.Logger;
 using WelnoVo.Common.Utilities;
 
 namespace WelnoVo.ViewModel

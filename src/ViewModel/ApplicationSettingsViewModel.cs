@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using WelnoVo.Common.ExtensionMethods;
-using WelnoVo.ObjectModel;
 
 namespace WelnoVo.ViewModel
 {

@@ -78,7 +78,7 @@ namespace WelnoVo.ViewModel
         }
         public string SelectedPriority
         {
-            get => ClientMessage.PriorityFormatted();
+            get => ClientMessage.PriorityStatus;
             set
             {
                 ClientMessage.Priority = value.GetMessagePriorityFromString();

@@ -2,7 +2,6 @@ using WelnoVo.Common;
 using WelnoVo.Common.Controllers;
 using WelnoVo.Common.Enums;
 using WelnoVo.Common.Helpers;
-using WelnoVo.Common.Models;
 using WelnoVo.Model;
 using System;
 using System.Collections.Generic;

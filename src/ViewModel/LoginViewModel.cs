@@ -4,8 +4,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using static WelnoVo.Common.Enums;
-using WelnoVo.Service;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common;
 using System.Windows.Input;
 using WelnoVo.Common.Controllers;
@@ -110,7 +109,7 @@ namespace WelnoVo.ViewModel
 
         public void ProcessCommandRegister()
         {
-            App.ShowPopup(Enums.Views.PRODUCT_REGISTRATION, null, OnProductRegistrationResult, null);
+            App.ShowPopup(Views.PRODUCT_REGISTRATION, null, OnProductRegistrationResult, null);
         }
 
         private void ProductRegistrationResult(object theObject)
@@ -125,7 +124,7 @@ namespace WelnoVo.ViewModel
         private void LoadTypes()
         {
             App.InitializeSystemData = false;
-            App.ShowPopup(Enums.Views.LOADING_TYPES_POPUP, null, OnTypesLoaded, null);
+            App.ShowPopup(Views.LOADING_TYPES_POPUP, null, OnTypesLoaded, null);
         }
 
         private void TypesLoaded(object theResult)

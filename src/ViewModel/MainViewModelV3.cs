@@ -9,10 +9,7 @@ using System.Windows.Media;
 using WelnoVo.Common;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Enums;
-using WelnoVo.Common.Models.Entities;
 using WelnoVo.Common.Controllers;
-using WelnoVo.Generic;
-using WelnoVo.Helpers;
 using WelnoVo.Model;
 using WelnoVo.ViewModel.Helpers;
 namespace WelnoVo.ViewModel {

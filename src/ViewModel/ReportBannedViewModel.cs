@@ -1,4 +1,3 @@
-using WelnoVo.Common.Clients;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;

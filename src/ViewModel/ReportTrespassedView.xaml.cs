@@ -9,8 +9,6 @@ using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Helpers;
-using WelnoVo.Common.Models;
-using WelnoVo.Common.Properties;
 using WelnoVo.Model;
 
 namespace WelnoVo.ViewModel

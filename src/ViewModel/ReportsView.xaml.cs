@@ -9,7 +9,6 @@ using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Common.Interfaces;
-using WelnoVo.Common.Logging;
 using WelnoVo.Model;
 
 namespace WelnoVo.ViewModel

@@ -8,9 +8,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 
 using WelnoVo.Model;
-using WelnoVo.Model.Constants;
 using WelnoVo.Common.Interfaces.Models;
-using WelnoVo.Common.Interfaces.RequestHandlers;
 using WelnoVo.Common.Utilities.Formatters;
 
 #endregion

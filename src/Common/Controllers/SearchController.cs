@@ -1,9 +1,7 @@
 #region
 
 using WelnoVo.Common.Helpers;
-using WelnoVo.Common.Interfaces.Others;
 using WelnoVo.Model;
-using WelnoVo.Model.Constants;
 
 using System;
 using System.Collections.Generic;

@@ -10,16 +10,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using WelnoVo.Common.Utilities.Formatters;
-using WelnoVo.Common.Utilities.HTTPHelpers;
-using WelnoVo.Common.Utilities.ServiceHelpers;
-using WelnoVo.Common.Utilities.AND;
-using WelnoVo.Common.Utilities.Managers;
 
 using WelnoVo.Model;
-using WelnoVo.Model.ModelHttpHelpers;
 
-using WelnoVo.Common.Utilities.Dialogs;
-using WelnoVo.Common.Utilities.Logging;
 
 namespace WelnoVo.Common.Controllers
 {

@@ -1,4 +1,3 @@
-using WelnoVo.Common.Dialogs;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using WelnoVo.Model;
-using WelnoVo.Utilities;
 using WelnoVo.ViewModel;
 
 namespace WelnoVo.Common.Controls

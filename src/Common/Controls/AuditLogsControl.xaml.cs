@@ -4,11 +4,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Model;
-using WelnoVo.Utilities;
 using WelnoVo.ViewModel;
 
 namespace WelnoVo.Common.Controls

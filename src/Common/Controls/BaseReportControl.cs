@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using welnovo.Common.Interfaces.Reports;
+using WelnoVo.Common.Interfaces.Reports;
 using WelnoVo.Common.CustomEventArgs;
 
 namespace WelnoVo.Common.Controls

@@ -1,4 +1,3 @@
-using WelnoVo.Enums;
 using WelnoVo.Model;
 using System;
 using System.Windows;

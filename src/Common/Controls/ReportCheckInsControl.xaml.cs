@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WelnoVo.Common.CustomAttributes;
 using WelnoVo.Common.CustomEventArgs;
-using WelnoVo.Common.Properties;
 using WelnoVo.Common.Sorters;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;

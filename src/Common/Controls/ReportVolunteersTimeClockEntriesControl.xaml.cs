@@ -10,7 +10,6 @@ using System.Windows.Input;
 using WelnoVo.Common.CustomAttributes;
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Helpers;
-using WelnoVo.Common.Properties;
 using WelnoVo.Common.Sorters;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;

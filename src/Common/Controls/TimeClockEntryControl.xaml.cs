@@ -1,7 +1,5 @@
 using WelnoVo.Common.CustomEventArgs;
-using WelnoVo.Common.CustomExceptions;
 using WelnoVo.Common.Interfaces;
-using WelnoVo.Common.UserInputs;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;
 using System;

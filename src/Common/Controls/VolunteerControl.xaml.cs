@@ -8,11 +8,8 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WelnoVo.Common.CustomAttributes;
-using WelnoVo.Common.Extensions.DateTimeExtensions;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Common.Sorters;
-using WelnoVo.Common.Utilities.Helpers;
-using WelnoVo.Common.Validators;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;
 

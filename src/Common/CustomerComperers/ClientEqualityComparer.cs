@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using WelnoVo.Model;
 
-namespace welnovo.Common.CustomerComperers
+namespace WelnoVo.Common.CustomerComperers
 {
     public class ClientEqualityComparer : IEqualityComparer<ClientCheckedInModel>
     {

@@ -5,7 +5,6 @@ using WelnoVo.Common.Controllers;
 using WelnoVo.Model;
 using WelnoVo.Common.ExtensionMethods;
 using System.Linq;
-using WelnoVo.Common.Models;
 
 namespace WelnoVo.Common.Helpers
 {

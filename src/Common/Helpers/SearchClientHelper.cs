@@ -1,5 +1,4 @@
 using WelnoVo.Common.CustomParams;
-using WelnoVo.Common.CustomUIElements;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Model;
 using System;
@@ -25,7 +24,7 @@ namespace WelnoVo.Common.Helpers
 
         public IEnumerable<ClientModelExtended> Search(string theSearchKey, string theSearchText, IEnumerable<ClientModelExtended> theClientsToSearch)
         {
-            return this.Search(new ClientSearchHelperParams()); 
+            return this.Search(new ClientSearchHelperParams() { SearchKey = theSearchKey, SearchText = theSearchText, ClientsToSearch = theClientsToSearch.ToList() });
         }
 
         public List<ClientModelExtended> Search(ClientSearchHelperParams theSearchParams)

@@ -18,7 +18,7 @@ namespace WelnoVo.Common.Helpers
         #region Custom Methods
         public IEnumerable<VolunteerModel> Search(string theSearchKey, string theSearchText, IEnumerable<VolunteerModel> theItemsToSearch)
         {
-            return Search(new SearchHelperParams<VolunteerModel>());
+            return Search(new SearchHelperParams<VolunteerModel>() { SearchKey = theSearchKey, SearchText = theSearchText, ItemsToSearch = theItemsToSearch.ToList() });
         }
 
         public List<VolunteerModel> Search(SearchHelperParams<VolunteerModel> theSearchParams)

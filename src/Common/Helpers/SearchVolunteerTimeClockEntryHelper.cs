@@ -18,7 +18,7 @@ namespace WelnoVo.Common.Helpers
         #region Custom Methods
         public IEnumerable<VolunteerTimeClockModel> Search(string theSearchKey, string theSearchText, IEnumerable<VolunteerTimeClockModel> theItemsToSearch)
         {
-            return Search(new SearchHelperParams<VolunteerTimeClockModel>());
+            return Search(new SearchHelperParams<VolunteerTimeClockModel>() { SearchKey = theSearchKey, SearchText = theSearchText, ItemsToSearch = theItemsToSearch.ToList() });
         }
 
         public List<VolunteerTimeClockModel> Search(SearchHelperParams<VolunteerTimeClockModel> theSearchParams)

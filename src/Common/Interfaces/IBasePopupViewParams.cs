@@ -1,7 +1,5 @@
 using WelnoVo.Common.Controls;
 using WelnoVo.Model;
-using WelnoVo.Common.Utilities.Dialogs;
-using WelnoVo.Common.Utilities.Popups;
 using System;
 using System.Windows;
 using System.Windows.Controls;

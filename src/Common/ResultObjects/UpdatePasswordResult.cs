@@ -1,4 +1,4 @@
-namespace welnovo.Common.ResultObjects
+namespace WelnoVo.Common.ResultObjects
 {
     internal class UpdatePasswordResult
     {

@@ -2,7 +2,7 @@ using WelnoVo.Common.Enums;
 using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
 using WelnoVo.Model;
 
-namespace welnovo.Common.ResultObjects
+namespace WelnoVo.Common.ResultObjects
 {
     public class VolunteerResult : IVolunteerResult
     {

@@ -12,8 +12,6 @@ using WelnoVo.ViewModel.V3;
 using Clipboard = System.Windows.Clipboard;
 using MenuItem = System.Windows.Controls.MenuItem;
 using Image = System.Windows.Controls.Image;
-using MessageBox = WelnoVo.Common.Windows.CustomMessageBox;
-using Validation = WelnoVo.Common.Helpers.Validation;
 using ListBox = System.Windows.Controls.ListBox;
 using ListView = System.Windows.Controls.ListView;
 

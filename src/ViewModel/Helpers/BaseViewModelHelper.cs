@@ -1,6 +1,5 @@
 using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Model;
-using WelnoVo.Services;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

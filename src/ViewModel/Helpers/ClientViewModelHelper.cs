@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using WelnoVo.Model;
 using WelnoVo.ViewModel.Helpers;
 
-namespace welnovo.ViewModel.Helpers
+namespace WelnoVo.ViewModel.Helpers
 {
     public class ClientViewModelHelper : BaseViewModelHelper
     {

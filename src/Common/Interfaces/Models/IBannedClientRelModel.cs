@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 using WelnoVo.Common.CustomAttributes;
 
-namespace welnovo.Common.Interfaces.Models
+namespace WelnoVo.Common.Interfaces.Models
 {
     interface IBannedClientRelModel
     {

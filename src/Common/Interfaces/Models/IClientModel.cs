@@ -2,7 +2,7 @@ using WelnoVo.Common.Converters;
 using WelnoVo.Common.CustomAttributes;
 using System;
 
-namespace welnovo.Common.Interfaces.Models
+namespace WelnoVo.Common.Interfaces.Models
 {
     public interface IClientModel
     {

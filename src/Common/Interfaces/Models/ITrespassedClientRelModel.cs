@@ -2,7 +2,7 @@ using WelnoVo.Common.CustomAttributes;
 using System;
 using System.Xml.Serialization;
 
-namespace welnovo.Common.Interfaces.Models {
+namespace WelnoVo.Common.Interfaces.Models {
 
 	public interface ITrespassedClientRelModel {
 

@@ -2,7 +2,7 @@ using WelnoVo.Common.CustomEventArgs;
 using System;
 
 
-namespace welnovo.Common.Interfaces.Reports {
+namespace WelnoVo.Common.Interfaces.Reports {
 
 	/// <summary>
 	/// Base interface for report controls
