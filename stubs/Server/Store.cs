@@ -1,4 +1,4 @@
-// Stands in for the WelnoVo program's REST server: the records it keeps in memory, and their wire format
+// Stands in for the WelnoVo program's REST server: the records it keeps in memory, and their wire format.
 // Each table knows its fields and their kinds; rows are read from the
 // client's JSON by that list and written back with bools as 0/1 and dates as "yyyy-MM-dd HH:mm:ss".
 using System.Globalization;
