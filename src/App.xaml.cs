@@ -9,13 +9,18 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using WelnoVo.Common;
+using WelnoVo.Common.Controls;
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.Loggers;
 using WelnoVo.Common.Service;
 using WelnoVo.Common.Services;
+using WelnoVo.Common.Utilities.Popups;
 using WelnoVo.Common.Windows;
 using WelnoVo.Model;
 using WelnoVo.Repository;
+using WelnoVo.View;
+using WelnoVo.ViewModel;
 
 namespace WelnoVo
 {
@@ -331,6 +336,105 @@ namespace WelnoVo
         public static int SessionID { get; private set; }
 
         public static bool SystemEnabled { private get; set; }
+        #endregion
+
+        #region Windows and Popups
+        /// <summary>
+        ///     Opens the screen of the view for the argument, and calls the result handler with what it saved
+        /// </summary>
+        public static void ShowPopup(Views view, object theArgument = null, EventHandler theResult = null, Action theCloseCallBack = null)
+        {
+            Current.Dispatcher.Invoke(() =>
+            {
+                switch (view)
+                {
+                    case Views.LOADING_TYPES_POPUP:
+                        ShowBusyPopup(new StatusBarControl(new StatusBarLoadingTypesViewModel(null, "Loading System Data")), "Loading System Data", theResult);
+                        break;
+                    case Views.PRODUCT_REGISTRATION:
+                        // The registration never calls back itself: its result is the popup closing
+                        ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
+                        break;
+                    default:
+                        LogError(null, $"There is no screen for {view}.");
+                        break;
+                }
+            });
+        }
+
+        /// <summary>
+        ///     Opens a client's screen; the callback gets the saved client
+        /// </summary>
+        public static void ShowView(Views view, ClientModelExtended theClient = null, Action<ClientModelExtended> theSaveCallback = null)
+        {
+            Current.Dispatcher.Invoke(() =>
+            {
+                switch (view)
+                {
+                    default:
+                        LogError(null, $"There is no screen for {view}.");
+                        break;
+                }
+            });
+        }
+
+        /// <summary>
+        ///     Shows the control in a popup with a Close button and, if asked for, a Save button, and waits for it to close
+        /// </summary>
+        private static void ShowControl(BaseUserControl theControl, string theTitle, EventHandler theResult, Action theCloseCallBack, bool theShowSaveButton = true, string theSaveBtnText = "Save", EventHandler theOnClosed = null)
+        {
+            var thePopup = new BasePopupView(new BasePopupViewParams
+            {
+                UserControl = theControl,
+                PopupTitle = theTitle,
+                ShowSaveButton = theShowSaveButton,
+                SaveBtnText = theSaveBtnText,
+                ShowCloseButton = true,
+                CallBack = theResult,
+                CloseCallBack = theCloseCallBack
+            });
+            if (theOnClosed != null)
+                thePopup.Closed += (s, e) => theOnClosed(thePopup, EventArgs.Empty);
+
+            thePopup.Owner = GetActiveWindow();
+            thePopup.ShowDialog();
+        }
+
+        /// <summary>
+        ///     Shows a popup without buttons that closes itself, or through ClosePopup
+        /// </summary>
+        private static void ShowBusyPopup(BaseUserControl theControl, string theTitle, EventHandler theResult)
+        {
+            myBusyPopup = new BasePopupView(new BasePopupViewParams { UserControl = theControl, PopupTitle = theTitle, CallBack = theResult, ResizeMode = ResizeMode.NoResize });
+            myBusyPopup.Owner = GetActiveWindow();
+            myBusyPopup.Show();
+        }
+
+        /// <summary>
+        ///     Opens a window; the result handler, if any, is called when it closes
+        /// </summary>
+        private static void ShowWindow(Window theWindow, EventHandler theResult = null)
+        {
+            if (theResult != null)
+                theWindow.Closed += (s, e) => theResult(theWindow, EventArgs.Empty);
+
+            theWindow.Owner = GetActiveWindow();
+            theWindow.Show();
+        }
+
+        /// <summary>
+        ///     Loads the system lists, then the clients, and calls the handler when all is loaded
+        /// </summary>
+        public static void LoadSystemTypeData(EventHandler theOnLoaded)
+        {
+            ShowPopup(Views.LOADING_TYPES_POPUP, null, async (s, e) =>
+            {
+                await RefreshClientsAsync();
+                SystemDataInitialized = ClientTypes.Any() && EventTypes.Any() && ActivityTypes.Any() && ActivityTypeEventTypeRels.Any() && States.Any() && Ethnicities.Any() && DonationTypes.Any();
+                theOnLoaded?.Invoke(s, e);
+            });
+        }
+
         #endregion
 
         #region Start-Up

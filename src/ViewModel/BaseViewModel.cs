@@ -1,0 +1,124 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Input;
+
+namespace WelnoVo.ViewModel
+{
+    /// <summary>
+    ///     What every view model shares: property change notices, the busy spinner, the update message and the window
+    /// </summary>
+    public abstract class BaseViewModel : INotifyPropertyChanged
+    {
+        #region Fields
+        protected Window myWindow;
+        private bool myIsBusy;
+        private string myUpdateMessage;
+        #endregion
+
+        #region Properties
+        public string WindowTitle { get; }
+
+        public virtual bool HasChanges => false;
+
+        public bool IsBusy
+        {
+            get => myIsBusy;
+            private set
+            {
+                myIsBusy = value;
+                OnPropertyChanged("IsBusy");
+            }
+        }
+
+        public string UpdateMessage
+        {
+            get => myUpdateMessage;
+            protected set
+            {
+                myUpdateMessage = value;
+                OnPropertyChanged("UpdateMessage");
+            }
+        }
+
+        /// <summary>
+        ///     Called with the view model as sender when an update message is to be shown
+        /// </summary>
+        public RoutedEventHandler OnDisplayUpdateMessage;
+
+        /// <summary>
+        ///     Called with the wait spinner's z-index as sender: 99 shows it, 0 hides it
+        /// </summary>
+        public EventHandler OnSetZIndex;
+        #endregion
+
+        #region Constructor
+        protected BaseViewModel(Window theWindow, string theTitle)
+        {
+            myWindow = theWindow;
+            WindowTitle = theTitle;
+        }
+        #endregion
+
+        #region Methods
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        ///     Wiring that must happen after the view has subscribed to this view model
+        /// </summary>
+        public virtual void RegisterPostInitDependencies() { }
+
+        protected void DisplayUpdateMessage(string theMessage)
+        {
+            UpdateMessage = theMessage;
+            OnDisplayUpdateMessage?.Invoke(this, new RoutedEventArgs());
+        }
+
+        /// <summary>
+        ///     Shows or hides the wait spinner and the wait cursor
+        /// </summary>
+        public void StartStopWaitSpinner(bool start)
+        {
+            IsBusy = start;
+            OnSetZIndex?.Invoke(start ? 99 : 0, EventArgs.Empty);
+            Application.Current?.Dispatcher.BeginInvoke(new Action(() => Mouse.OverrideCursor = start ? Cursors.Wait : null));
+        }
+
+        public void CloseWindow()
+        {
+            if (myWindow != null)
+                myWindow.Dispatcher.BeginInvoke(new Action(() => myWindow.Close()));
+        }
+        #endregion
+
+        #region Updater
+        /// <summary>
+        ///     A command that runs its action with the command parameter
+        /// </summary>
+        protected class Updater<T> : ICommand
+        {
+            private readonly Action<T> myAction;
+
+            public Updater(Action<T> theAction)
+            {
+                myAction = theAction;
+            }
+
+            public event EventHandler CanExecuteChanged { add { } remove { } }
+
+            public bool CanExecute(object parameter) => true;
+
+            public void Execute(object parameter)
+            {
+                myAction(parameter is T theValue ? theValue : parameter == null ? default(T) : (T)Convert.ChangeType(parameter, typeof(T)));
+            }
+        }
+        #endregion
+    }
+}
