@@ -469,6 +469,22 @@ namespace WelnoVo.ViewModel {
 			set => myCmdDeleteClient = value;
 		}
 
+		private ICommand myCmdShowClientAdmin;
+		public ICommand CmdShowClientAdmin {
+			get => myCmdShowClientAdmin ??= new Updater<Object>(x => {
+				App.ShowPopup(WelnoVo.Common.Enums.Views.CLIENT_ADMIN);
+			});
+			set => myCmdShowClientAdmin = value;
+		}
+
+		private ICommand myCmdImportClients;
+		public ICommand CmdImportClients {
+			get => myCmdImportClients ??= new Updater<Object>(x => {
+				App.ShowPopup(WelnoVo.Common.Enums.Views.CLIENT_IMPORT, null, (s, e) => LoadAllData());
+			});
+			set => myCmdImportClients = value;
+		}
+
 		private ICommand myCmdLogOut;
 		public ICommand CmdLogOut {
 			get => myCmdLogOut ??= new Updater<Object>(x => {
@@ -505,6 +521,7 @@ namespace WelnoVo.ViewModel {
 			SelectedSearchClientIndex = 0;
 			TiClientGeneralIsSelected = true;
 			Registration();
+			LoadAllData();
 		}
 
 		private void Registration() {
@@ -528,9 +545,14 @@ namespace WelnoVo.ViewModel {
 		private void LoadTab(String theSelectedTab) {
 			switch (theSelectedTab) {
 				case "Dashboard":
+					SetTabDashboardUI(true);
+					SetTabAdminToolsUI(false);
+					break;
 				case "CheckIn":
 					SetTabDashboardUI(true);
 					SetTabAdminToolsUI(false);
+					if (ViewModelHelperModerator.ViewModelHelperClientCheckIns.AddCheckInEnabled)
+						ViewModelHelperModerator.ViewModelHelperClientCheckIns.ProcessCmdCheckIn("AddNew");
 					break;
 				case "AddNewClient":
 					SetTabDashboardUI(true);
@@ -540,10 +562,14 @@ namespace WelnoVo.ViewModel {
 				case "SendMessage":
 					SetTabDashboardUI(true);
 					SetTabAdminToolsUI(false);
+					if (SelectedSearchClient.ClientID > 0)
+						ViewModelHelperModerator.ViewModelHelperClientMessaging.ProcessCmdMessage("AddNew");
 					break;
 				case "AddNote":
 					SetTabDashboardUI(true);
 					SetTabAdminToolsUI(false);
+					if (SelectedSearchClient.ClientID > 0)
+						ViewModelHelperModerator.ViewModelHelperClientNotes.ProcessCmdNote("AddNew");
 					break;
 				case "AdminTools":
 					SetTabDashboardUI(false);
@@ -604,9 +630,10 @@ namespace WelnoVo.ViewModel {
 			App.ShowView(WelnoVo.Common.Enums.Views.ADDEDITCLIENT, SelectedSearchClient, AddEditClientSaveResult);
 		}
 
-		public void ProcessCmdDeleteClient(ClientModelExtended theClientModel) {
+		public async void ProcessCmdDeleteClient(ClientModelExtended theClientModel) {
 			ViewModelIsBusy = true;
-			DeleteClientAsync(theClientModel);
+			await DeleteClientAsync(theClientModel);
+			ViewModelIsBusy = false;
 		}
 
 		private void ProcessCmdAddClient() {
@@ -746,6 +773,8 @@ namespace WelnoVo.ViewModel {
 
 		private void SetSelectedClient() {
 			UpdateProperties();
+			SetViewModelHelpersSelectedSearchClient();
+			LoadViewModelHelpersAsync();
 		}
 
 		private void SetDefaultDates() {

@@ -1,6 +1,11 @@
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
+using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
 using WelnoVo.Model;
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -18,6 +23,8 @@ public class BaseViewModelHelper : BaseViewModel
     public bool SkipSearch;
     private string mySearchClientText = null!;
     private ICommand myCmdClearMiniSearchText = null!;
+    private List<ClientModelExtended> myClientsCache = new();
+    private ObservableCollection<ClientModelExtended> myClients = new();
 
     public BaseViewModelHelper(Func<ClientModelExtended, Task> theSetSelectedSearchClientCallback) : base(null!, string.Empty)
     {
@@ -66,6 +73,19 @@ public class BaseViewModelHelper : BaseViewModel
         }
     }
 
+    /// <summary>
+    /// The dashboard list of this helper, filtered by the mini search text
+    /// </summary>
+    public ObservableCollection<ClientModelExtended> Clients
+    {
+        get => myClients;
+        set
+        {
+            myClients = value;
+            OnPropertyChanged(nameof(Clients));
+        }
+    }
+
     #endregion Client
 
     #region ICommand
@@ -95,10 +115,47 @@ public class BaseViewModelHelper : BaseViewModel
 
     public virtual void SearchClients(string theSearchText)
     {
+        var theText = theSearchText == null || theSearchText.Contains("Search...") ? string.Empty : theSearchText.Trim().ToLower();
+        Clients = new ObservableCollection<ClientModelExtended>(myClientsCache.Where(x => x.FullClientIdentifier?.ToLower().Contains(theText) ?? false));
     }
 
     public virtual void ProcessCmdClearMiniSearchText()
     {
+        SearchClientText = "Search...";
+    }
+
+    /// <summary>
+    /// Sets the dashboard list and shows what the mini search text finds in it
+    /// </summary>
+    protected void SetClients(IEnumerable<ClientModelExtended> theClients)
+    {
+        myClientsCache = theClients?.ToList() ?? new List<ClientModelExtended>();
+        SearchClients(SearchClientText);
+    }
+
+    /// <summary>
+    /// Whether a popup's result says it saved something
+    /// </summary>
+    protected static bool IsChanged(object theResult)
+    {
+        return theResult is IBaseResultObject result && result.Status != ResultStatus.NO_CHANGE;
+    }
+
+    /// <summary>
+    /// Tells the listeners that the selected client changed, and shows the message
+    /// </summary>
+    protected void RaiseClientUpdated(string theMessage)
+    {
+        OnClientUpdated?.Invoke(this, new ClientModelEventArgs(SelectedSearchClient));
+        DisplayUpdateMessage(theMessage);
+    }
+
+    /// <summary>
+    /// Asks the user to confirm the delete of the item
+    /// </summary>
+    protected bool DeleteConfirmed(string theItem)
+    {
+        return App.ShowMessageBox($"Delete {theItem}", $"Are you sure you want to delete this {theItem}?", MessageBoxImage.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
     }
 
     /// <summary>

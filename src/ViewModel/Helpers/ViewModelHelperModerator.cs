@@ -205,7 +205,7 @@ namespace WelnoVo.ViewModel.Helpers
 
 
             #region Load Client Trespassed Items
-            await ViewModelHelperTrespassedClients.LoadSelectedClientTrespassesdItemsAsync(null).ConfigureAwait(false); // Not the best, but the least amount of relative effort right now
+            await ViewModelHelperTrespassedClients.LoadSelectedClientTrespassesdItemsAsync(LoadViewModelHelperCallback).ConfigureAwait(false);
             theClient.IsTrespassed = ViewModelHelperTrespassedClients.IsClientTrespassed(theClient.ClientID);
             #endregion Load Client Trespassed Items
 

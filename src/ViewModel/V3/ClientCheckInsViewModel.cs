@@ -13,27 +13,26 @@ using WelnoVo.Common.Controllers;
 using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
 using System.Linq;
 using WelnoVo.Common.ExtensionMethods;
+using WelnoVo.ViewModel.Helpers;
 
 namespace WelnoVo.ViewModel.V3
 {
-    public class ClientCheckInsViewModel : BaseViewModel
+    public class ClientCheckInsViewModel : BaseViewModelHelper
     {
         #region Event Handler Members
         public EventHandler OnCheckInItemAdded;
         public EventHandler OnCheckInItemDeleted;
         private Action<int> myLoadedCallback;
+        private DateRangeModel myDateRange;
         #endregion
 
         #region Member Variables
         private List<ClientCheckedInModel> myClientCheckInItemsCache;
         private ObservableCollection<ClientCheckedInModel> myClientCheckedInItems;
-        private ClientModelExtended mySelectedSearchClient;
-        private int mySelectedSearchClientIndex;
         private ClientCheckedInModel mySelectedCheckedInItem;
         private int mySelectedCheckedInItemIndex;
         private bool myTiClientCheckInsIsSelected;
         private ObservableCollection<ActivityLogModel> mySelectedClientCheckInItems;
-        public ClientModelExtended SelectedClient;
         private ActivityLogModel mySelectedClientCheckInItem;
         private int mySelectedClientCheckInIndex;
         private int myCheckedInClientCount;
@@ -55,28 +54,6 @@ namespace WelnoVo.ViewModel.V3
             {
                 myClientCheckedInItems = value;
                 OnPropertyChanged("ClientCheckedInItems");
-            }
-        }
-        #endregion
-
-        #region Selected Client Members
-        public ClientModelExtended SelectedSearchClient
-        {
-            get { return mySelectedSearchClient ?? new ClientModelExtended(); }
-            set
-            {
-                mySelectedSearchClient = value;
-                OnPropertyChanged("SelectedSearchClient");
-            }
-        }
-
-        public int SelectedSearchClientIndex
-        {
-            get { return mySelectedSearchClientIndex; }
-            set
-            {
-                mySelectedSearchClientIndex = value;
-                OnPropertyChanged("SelectedSearchClientIndex");
             }
         }
         #endregion
@@ -301,15 +278,17 @@ namespace WelnoVo.ViewModel.V3
         #endregion
 
         #region Contructor
-        public ClientCheckInsViewModel(Window theWindow, string theTitle) : base(theWindow, theTitle)
+        public ClientCheckInsViewModel(Window theWindow, string theTitle) : base(null)
         {
-            Init();
+            myWindow = theWindow;
         }
         #endregion
 
         #region Init
-        private void Init()
+        protected override void Init()
         {
+            SetTodayCheckInFromDate();
+            SetTodayCheckInToDate();
             myClientCheckInItemsCache = new List<ClientCheckedInModel>();
 
             ClientCheckedInItems = new ObservableCollection<ClientCheckedInModel>();
@@ -360,9 +339,10 @@ namespace WelnoVo.ViewModel.V3
         #endregion
 
         #region Load Client CheckIns
-        public async Task LoadClientCheckInsAsync(ClientModelExtended theClient, Action<int> theCallback)
+        public async Task LoadClientCheckInsAsync(ClientModelExtended theClient, Action<int> theCallback = null, DateRangeModel theDateRange = null)
         {
-            SelectedClient = theClient;
+            SelectedSearchClient = theClient;
+            myDateRange = theDateRange;
             myLoadedCallback = theCallback;
             UpdateProperties();
 
@@ -372,6 +352,7 @@ namespace WelnoVo.ViewModel.V3
         private void LoadClientCheckInsResult(ClientModelExtended theClient, List<ActivityLogModel> theClientCheckIns)
         {
             SelectedClientCheckInItems = new ObservableCollection<ActivityLogModel>(theClientCheckIns
+                .Where(x => myDateRange == null || !myDateRange.FromDateIsValid || !myDateRange.ToDateIsValid || x.ActualDate.IsWithinDateRange(myDateRange.FromDate, myDateRange.ToDate))
                 .OrderByDescending(x => x.ActualDate)
                 .ThenBy(y => y.ActivityTypeFormatted)
                 .ToList());
@@ -518,9 +499,9 @@ namespace WelnoVo.ViewModel.V3
         #region Add Edit Delete CheckIn
         private void AddNewCheckIn()
         {
-            if (App.AppConfig.VerifyCovidOrientation && !SelectedClient.CovidOrientationCompleted)
+            if (App.AppConfig.VerifyCovidOrientation && !SelectedSearchClient.CovidOrientationCompleted)
             {
-                App.ShowMessageBox("Wait!", $"{SelectedClient.FirstName + " " + SelectedClient.LastName} has not completed the required covid orienation.\n\nPlease check with Mission Quarirex leadership prior to completing this check-in.", MessageBoxImage.Warning, MessageBoxButton.OK);
+                App.ShowMessageBox("Wait!", $"{SelectedSearchClient.FirstName + " " + SelectedSearchClient.LastName} has not completed the required covid orienation.\n\nPlease check with Mission Quarirex leadership prior to completing this check-in.", MessageBoxImage.Warning, MessageBoxButton.OK);
             }
             App.ShowPopup(Views.ADD_EDIT_CHECK_IN, GetCheckInLog(), AddEditCheckInItemResult, null);
         }
@@ -570,12 +551,14 @@ namespace WelnoVo.ViewModel.V3
 
             // Success
             App.AddAuditEntry("CheckIn Item DELETED", SelectedClientCheckInItem.ToString(), "No Data");
+            ClientCheckInHelper.Instance.ClearCache(SelectedSearchClient.ClientID);
+            await LoadClientCheckInsAsync(SelectedSearchClient).ConfigureAwait(false);
             await LoadCheckedInClientsAsync().ConfigureAwait(false);
         }
 
         private void AddEditCheckInItemResult(object theSender, EventArgs theArgs)
         {
-            if (!(theSender is IClientCheckInResult) || ((IClientCheckInResult)theSender).Status == ResultStatus.CANCEL)
+            if (!(theSender is IClientCheckInResult) || ((IClientCheckInResult)theSender).Status == ResultStatus.NO_CHANGE)
                 return;
 
             var result = theSender as IClientCheckInResult;
