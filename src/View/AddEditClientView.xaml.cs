@@ -37,6 +37,8 @@ namespace WelnoVo.View
             this.myViewModel = new AddEditClientViewModel(this, App.ApplicationName, theClient, theSaveCallback,
                 closeCallBack, selectedPartnerTabItem);
             this.DataContext = this.myViewModel;
+            this.SetSelectedTabControlItem(selectedPartnerTabItem);
+            this.BuildMessageColumnHeaders();
 
             this.myViewModel.OnDisplayUpdateMessage += this.OnDisplayUpdateMessage;
 

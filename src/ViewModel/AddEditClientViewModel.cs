@@ -818,7 +818,7 @@ namespace WelnoVo.ViewModel
 
         private bool CancelConfirmed()
         {
-            if (!Client.HasChanges(myCachedClient))
+            if (!HasChanges)
             {
                 return true;
             }

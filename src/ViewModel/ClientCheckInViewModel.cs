@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.Text;
-using WelnoVo.Common.DatabaseAccess;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Controllers;
 using WelnoVo.Common.Enums;
@@ -74,13 +73,13 @@ namespace WelnoVo.ViewModel
         private void LoadActivityTypes()
         {
             List<ActivityTypeModel> types = new List<ActivityTypeModel>();
-            foreach (ActivityTypeEventTypeRelModel activityTypeETR in App.ActivityTypeEventTypeRels.Where(x => (x.EventTypeID == (int)ChecklogsActivityTypes.ClientCheckIn) && !x.IsDefault))
+            foreach (ActivityTypeEventTypeRelModel activityTypeETR in App.ActivityTypeEventTypeRels.Where(x => (x.EventTypeID == (int)EventTypes.CHECK_IN) && !x.IsDefault))
             {
                 ActivityTypeModel at = App.ActivityTypes.FirstOrDefault(x => x.ActivityTypeID == activityTypeETR.ActivityTypeID);
                 if (at != null) { types.Add(at); }
             }
             ActivityTypes = types.OrderBy(x => x.Description).Select(x => x.Description).ToList();
-            ActivityTypeEventTypeRelModel isDefaultRel = App.ActivityTypeEventTypeRels.FirstOrDefault(x => x.IsDefault && x.EventTypeID == (int)ChecklogsActivityTypes.ClientCheckIn);
+            ActivityTypeEventTypeRelModel isDefaultRel = App.ActivityTypeEventTypeRels.FirstOrDefault(x => x.IsDefault && x.EventTypeID == (int)EventTypes.CHECK_IN);
             if (isDefaultRel != null) { ActivityTypes.Insert(0, App.ActivityTypes.First(x => x.ActivityTypeID == isDefaultRel.ActivityTypeID).Description ?? ""); }
             if (!ActivityTypes.Any()) { ActivityTypes.Add("None Configured"); }
             SelectedActivityType = IsNew ? ActivityTypes.First() : ActivityLog.ActivityTypeFormatted;

@@ -395,7 +395,7 @@ namespace WelnoVo.ViewModel
 					: await ClientsController.Instance.UpdateTrespassedClientsAsync(new List<TrespassedClientRelModel>() { TrespassedClientRel }).ConfigureAwait(false);
 
 				if (!TrespassedSaved(trespassedClientRels)) return;
-				Result.Status = IsNew ? ResultStatus.CREATED : ResultStatus.UPDATED;
+				Result.Status = IsNew ? ResultStatus.ADDED : ResultStatus.UPDATED;
 				App.AddAuditEntry($"Trespassed Item {Result.Status}", myOriginalTrespassedClientRel.ToString(), trespassedClientRels.First().ToString());
 				Result.TrespassedClientRel = trespassedClientRels.First();
 			}

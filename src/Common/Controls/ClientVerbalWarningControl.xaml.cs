@@ -56,7 +56,7 @@ namespace WelnoVo.Common.Controls
 
             // Want to check if we the saved setting to be true, this means we already saved it
             // Else if the result status is not the default one
-            if (((theSender as bool?).GetValueOrDefault() == true && (theSender as bool?).HasValue) || myClientMessageViewModel.Result.Status != default(Enums.RowStatus))
+            if (((theSender as bool?).GetValueOrDefault() == true && (theSender as bool?).HasValue) || myClientMessageViewModel.Result.Status != default(Enums.ResultStatus))
             {
                 this.SaveCallBack?.Invoke(this.myClientMessageViewModel.Result, new EventArgs());
             }
