@@ -54,7 +54,7 @@ namespace WelnoVo.Model {
             return base.GetHashCode();
         }
 
-        protected virtual bool HasChanges() => false;
+        public bool HasChanges(T theOther) => !NonHashEquals(theOther);
 
         public override string ToString() {
 

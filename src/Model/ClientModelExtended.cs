@@ -99,7 +99,6 @@ namespace WelnoVo.Model
                 myUnreadMessageCount = value;
                 OnPropertyChanged("UnreadMessageCount");
                 OnPropertyChanged("HasUnreadMessages");
-                OnPropertyChanged("HasUrgentUnreadMessage");
                 OnPropertyChanged("ClientHasMessageImagePath");
                 OnPropertyChanged("ClientHasMessageNumberIndicator");
             }
@@ -205,7 +204,7 @@ namespace WelnoVo.Model
         [XmlIgnore]
         [ColumnHeaderIgnore]
         [PropInfoIgnore]
-        public string FullAddress { get { return AddressLine1 + " " + AddressLine1 + ", " + City + ", " + State + " " + Zip; } }
+        public string FullAddress { get { return AddressLine1 + " " + AddressLine2 + ", " + City + ", " + State + " " + Zip; } }
 
         [JsonIgnore]
         [XmlIgnore]

@@ -52,9 +52,9 @@ namespace WelnoVo.Common.Controllers {
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
-        public async Task<List<ActivityLogModel>> GetClientCheckInCountAsync(int theClientID) {
+        public async Task<int> GetClientCheckInCountAsync(int theClientID) {
             HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/count/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
-            return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
+            return App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
         }
 
         public async Task<List<ActivityLogModel>> GetClientNotes(int theClientID) {

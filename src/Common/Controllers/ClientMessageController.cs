@@ -191,7 +191,7 @@ namespace WelnoVo.Common.Controllers
             var endPoint = $"{{0}}/clientMessages/delete/{theMessageToDelete.ClientMessageID}{Path.DirectorySeparatorChar}{theMessageToDelete.ClientID}{Path.DirectorySeparatorChar}";
             var uriBuild = UriFormatter.GetUriBuilder(endPoint, "");
             var httpResponse = await App.RESTfulService.DeleteAsync(uriBuild).ConfigureAwait(false);
-            if (!httpResponse.Content.ReadAsStringAsync().Result.ToString().ToLower().Contains("success"))
+            if (httpResponse == null || !httpResponse.Content.ReadAsStringAsync().Result.ToString().ToLower().Contains("success"))
             {
                 App.ShowMessageBox("Something Went Wrong",
                     $"We were unable to delete the following message from the system:\n\nID: {theMessageToDelete.ClientMessageID}\nSubject: {theMessageToDelete.Subject}\n\nPlease try that again.\n\nIf the problem persists, check the application error logs and contact tech support.",

@@ -29,7 +29,7 @@ namespace WelnoVo.Common.Loggers
         private List<AuditLogModel> GetAuditLogs()
         {
             var field = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
-            var contents = Services.FileService.Instance.ReadFromFile(field);
+            var contents = System.IO.File.Exists(field) ? Services.FileService.Instance.ReadFromFile(field) : string.Empty;
             return JsonConvert.DeserializeObject<List<AuditLogModel>>(contents) ?? new List<AuditLogModel>();
         }
     }

@@ -68,6 +68,8 @@ namespace WelnoVo.Common.Services
                         if (ConnectedNetworks == null || !ConnectedNetworks.Any())
                         {
                             Update("None", "None", false, false, speed);
+                            Thread.Sleep(7000);
+                            continue;
                         }
 
                         var network = ConnectedNetworks.FirstOrDefault(x => x.IsConnectedToInternet) ?? ConnectedNetworks.FirstOrDefault();
