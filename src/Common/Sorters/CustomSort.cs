@@ -20,7 +20,7 @@ namespace WelnoVo.Common.Sorters
                 pY.GetCustomAttribute(
                     typeof(CustomAttributes.SortOrder));
 
-            if (sortOrderX == null) return -1;
+            if (sortOrderX == null) return sortOrderY == null ? 0 : -1;
             if (sortOrderY == null) return 1;
 
             // If return value 0, sort does not need to be performed

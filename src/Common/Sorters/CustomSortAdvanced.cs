@@ -22,7 +22,7 @@ namespace WelnoVo.Common.Sorters
                 pY.GetCustomAttributes()
                   .FirstOrDefault(z => z.GetType().Equals(typeof(CustomAttributes.SortOrderAdvanced)) && (((CustomAttributes.SortOrderAdvanced)z).Type).Equals(typeof(TModel)));
 
-            if (sortOrderX == null) return -1;
+            if (sortOrderX == null) return sortOrderY == null ? 0 : -1;
             if (sortOrderY == null) return 1;
 
             // If return value 0, sort does not need to be performed

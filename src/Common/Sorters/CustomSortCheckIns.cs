@@ -20,7 +20,7 @@ namespace WelnoVo.Common.Sorters
 
             if (!(pInfoX.GetCustomAttribute(typeof(CheckInSortOrder)) is CheckInSortOrder attributeX))
             {
-                return -1;
+                return pInfoY.GetCustomAttribute(typeof(CheckInSortOrder)) == null ? 0 : -1;
             }
 
             if (!(pInfoY.GetCustomAttribute(typeof(CheckInSortOrder)) is CheckInSortOrder attributeY))
