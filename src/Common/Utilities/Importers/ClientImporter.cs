@@ -59,7 +59,7 @@ namespace WelnoVo.Common.Utilities.Importers
                                 // Perform query to find property
                                 var theCell =
                                     typeof(ClientModel).GetProperties()
-                                        .FirstOrDefault(x => x.CanRead && x.CanWrite && x.Name.Equals(row.Item1));
+                                        .FirstOrDefault(x => x.CanRead && x.CanWrite && x.Name.Equals(row.Item1, StringComparison.OrdinalIgnoreCase));
                                 if (theCell == null) continue;
 
                                 // Check if property is a number
@@ -87,7 +87,7 @@ namespace WelnoVo.Common.Utilities.Importers
                                      typeof(ClientModel)
                                          .GetProperties()
                                          .Where(x => x.CanRead && x.CanWrite &&
-                                                     clientRows.All(y => !y.Item1.Equals(x.Name))))
+                                                     clientRows.All(y => !y.Item1.Equals(x.Name, StringComparison.OrdinalIgnoreCase))))
                                 if (thePropInf.PropertyType == typeof(System.DateTime?) ||
                                     thePropInf.PropertyType == typeof(System.DateTime))
                                 {
@@ -136,6 +136,13 @@ namespace WelnoVo.Common.Utilities.Importers
                     {
                         var theType = new ClientModel();
                         var rowItems = dr.ItemArray;
+                        // Each row holds one client: close the client of the row before
+                        if (theClientCells.Count > 0)
+                        {
+                            theClients.Add(theClientCells);
+                            theClientCells = new System.Collections.Generic.List<Tuple<string, string>>();
+                        }
+                        cellCounter = 0;
                         for (var i = 0; i < rowItems.Length; i++)
                         {
                             var cellData = rowItems[i];
