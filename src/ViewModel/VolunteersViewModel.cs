@@ -347,7 +347,7 @@ namespace WelnoVo.ViewModel
             if (SelectedVolunteer == null || SelectedVolunteer.VolunteerID <= 0)
                 myTimeClockEntriesCache = new List<VolunteerTimeClockModel>();
             else
-                myTimeClockEntriesCache = await VolunteerController.Instance.GetTimeClockEntriesAsync(volunteerID: SelectedVolunteer.VolunteerID).ConfigureAwait(false);
+                myTimeClockEntriesCache = await VolunteerController.Instance.GetTimeClockEntriesAsync(theVolunteerID: SelectedVolunteer.VolunteerID).ConfigureAwait(false);
 
             TimeClockEntries = new ObservableCollection<VolunteerTimeClockModel>(myTimeClockEntriesCache.OrderByDescending(x => x.TimeIn).ThenByDescending(x => x.TimeClockID).ToList());
         }
@@ -365,7 +365,7 @@ namespace WelnoVo.ViewModel
             List<VolunteerModel> volunteers = new List<VolunteerModel>();
 
             foreach (VolunteerModel each in myOriginalVolunteersCache.OrderBy(x => x.FullVolunteerIdentifierReverse))
-                volunteers.Add(item: new VolunteerModel(volunteerModel: each));
+                volunteers.Add(item: new VolunteerModel(theVolunteerModel: each));
 
             return volunteers;
         }
@@ -511,7 +511,7 @@ namespace WelnoVo.ViewModel
 
             LogDeletions(theSelectedVolunteers: SelectedVolunteers);
 
-            List<VolunteerModel> deletedVolunteers = await VolunteerController.Instance.DeleteVolunteersAsync(theVetimeClockEntriesList: SelectedVolunteers).ConfigureAwait(false);
+            List<VolunteerModel> deletedVolunteers = await VolunteerController.Instance.DeleteVolunteersAsync(theVolunteersToDelete: SelectedVolunteers).ConfigureAwait(false);
 
             if (!VolunteerDeletedSuccessfully(theDeletedVolunteers: deletedVolunteers)) return;
 
@@ -573,7 +573,7 @@ namespace WelnoVo.ViewModel
             mySelectedVolunteer = theVolunteer;
             UpdateSelectedVolunteerProperties();
 
-            if (SelectedVolunteer.VolunteerID > 0)
+            if (SelectedVolunteer?.VolunteerID > 0)
                 SelectedVolunteerPassword = "password";
             else
                 SelectedVolunteerPassword = string.Empty;

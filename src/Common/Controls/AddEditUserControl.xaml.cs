@@ -1,3 +1,4 @@
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;
@@ -169,7 +170,7 @@ namespace WelnoVo.Common.Controls
         public override void OnClose(object theSender, RoutedEventArgs theArgs)
         {
             theArgs.Handled = true;
-            if (theSender is true || myViewModel.Result.Status != default(CreationStatus))
+            if (theSender is true || myViewModel.Result.Status != ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }

@@ -1,4 +1,5 @@
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.Interfaces;
 using WelnoVo.Model;
 using WelnoVo.ViewModel;
@@ -35,7 +36,7 @@ namespace WelnoVo.Common.Controls
             myViewModel.GetPassword = GetPassword;
             myViewModel.SetPassword = SetPassword;
             myViewModel.GetPasswordConfirm = GetPasswordConfirm;
-            myViewModel.SetPasswordConfrim = SetPasswordConfirm;
+            myViewModel.SetPasswordConfirm = SetPasswordConfirm;
         }
 
         private string GetPassword()
@@ -83,7 +84,7 @@ namespace WelnoVo.Common.Controls
         {
             theArgs.Handled = true;
 
-            if (theSender is true || myViewModel.Result.Status != ModelStatus.Unchanged)
+            if (theSender is true || myViewModel.Result.Status != ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }

@@ -196,7 +196,7 @@ namespace WelnoVo.Common.Controls
         public override void OnSave(object theSender, RoutedEventArgs theArgs)
         {
             theArgs.Handled = true;
-            myViewModel.SaveAsync((x) => OnClose(true, theArgs));
+            myViewModel.SaveAsync(() => OnClose(true, theArgs));
         }
 
         /// <summary>

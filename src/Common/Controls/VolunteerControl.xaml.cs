@@ -8,6 +8,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WelnoVo.Common.CustomAttributes;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Common.Sorters;
 using WelnoVo.Model;
@@ -152,7 +153,7 @@ namespace WelnoVo.Common.Controls {
         public override void OnClose(object theSender, RoutedEventArgs theArgs) {
             theArgs.Handled = true;
 
-            if (theSender is bool closeWithChanges && closeWithChanges || myViewModel.Result.Status != RESTfulCommunicationStatusCode.OK) {
+            if (theSender is bool closeWithChanges && closeWithChanges || myViewModel.Result.Status != ResultStatus.NO_CHANGE) {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             } else if (!myViewModel.ConfirmCloseWithChanges()) {
                 return;

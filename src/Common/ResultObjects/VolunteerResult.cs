@@ -6,7 +6,7 @@ namespace WelnoVo.Common.ResultObjects
 {
     public class VolunteerResult : IVolunteerResult
     {
-        public VolunteerTimeClockModel Volunteer { get; set; }
+        public VolunteerModel Volunteer { get; set; }
 
         public ResultStatus Status { get; set; }
         public string Error { get; set; }

@@ -7,7 +7,7 @@ namespace WelnoVo.Common.Interfaces.ResultObjectInterfaces
     {
         #region Volunteer
 
-        VolunteerTimeClockModel Volunteer { get; set; }
+        VolunteerModel Volunteer { get; set; }
 
         #endregion
     }
