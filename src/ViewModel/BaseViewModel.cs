@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using WelnoVo.Common.Enums;
+using WelnoVo.Common.Interfaces.ResultObjectInterfaces;
 
 namespace WelnoVo.ViewModel
 {
@@ -94,6 +99,76 @@ namespace WelnoVo.ViewModel
         {
             if (myWindow != null)
                 myWindow.Dispatcher.BeginInvoke(new Action(() => myWindow.Close()));
+        }
+
+        /// <summary>
+        ///     True when nothing is left unsaved, or the user agrees to lose it
+        /// </summary>
+        public bool ConfirmCloseWithChanges()
+        {
+            return !HasChanges || App.ShowMessageBox("Close Without Saving?", "Oops, it looks like there are unsaved changes. Are you sure you want to close the window?\n\nAll changes will be lost.",
+                MessageBoxImage.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        ///     Saves through the controller, then sets the result, writes the audit entry and calls back; tells the user when it did not save
+        /// </summary>
+        protected async Task SaveResultAsync<T>(IResult<T> theResult, bool theIsNew, Func<Task<T>> theSave, Func<T, bool> theIsSaved, string theName, string theBefore, Action theCallback)
+        {
+            if (IsBusy)
+                return;
+
+            try
+            {
+                StartStopWaitSpinner(true);
+
+                T theSaved = await theSave().ConfigureAwait(false);
+                if (!theIsSaved(theSaved))
+                {
+                    App.ShowMessageBox("Oops, that's not right.", $"For some reason the {theName} did not save properly.\n\nPlease try that again.\n\nIf the problem persists, check the application error logs and contact tech support.",
+                        MessageBoxImage.Error);
+                    return;
+                }
+
+                theResult.Status = theIsNew ? ResultStatus.ADDED : ResultStatus.UPDATED;
+                App.AddAuditEntry($"{theName} {theResult.Status}", theBefore, theSaved.ToString());
+                theResult.Object = theSaved;
+                theCallback?.Invoke();
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, $"An error occurred saving the {theName}: {ex.Message}", true);
+            }
+            finally
+            {
+                StartStopWaitSpinner(false);
+            }
+        }
+
+        /// <summary>
+        ///     Asks the user to confirm, deletes through the controller and writes an audit entry for each deleted item;
+        ///     true when all were deleted
+        /// </summary>
+        protected async Task<bool> DeleteConfirmedAsync<T>(List<T> theItems, string theName, Func<List<T>, Task<List<T>>> theDelete)
+        {
+            if (theItems == null || !theItems.Any())
+                return false;
+
+            if (App.ShowMessageBox($"Deleting {theName}(s)!", $"{theItems.Count} selected {theName}(s) will be permanently deleted.\n\nThis cannot be undone. Do you wish to proceed?",
+                    MessageBoxImage.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                return false;
+
+            // The delete succeeded when the answer holds no item
+            List<T> theAnswer = await theDelete(theItems).ConfigureAwait(false);
+            if (theAnswer == null || theAnswer.Any(x => x != null))
+            {
+                App.ShowMessageBox("Oops, something happened", "That delete request didn't quite work.\n\nTry that again.\n\nIf the problem persists, check the application error logs and contact tech support",
+                    MessageBoxImage.Error);
+                return false;
+            }
+
+            theItems.ForEach(x => App.AddAuditEntry($"{theName} DELETED", x.ToString(), Common.Constants.NO_DATA));
+            return true;
         }
         #endregion
 
