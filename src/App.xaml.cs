@@ -355,6 +355,25 @@ namespace WelnoVo
                         // The registration never calls back itself: its result is the popup closing
                         ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
                         break;
+                    case Views.VOLUNTEERS:
+                        ShowWindow(new VolunteersView(), theResult);
+                        break;
+                    case Views.VOLUNTEER:
+                        ShowControl(new VolunteerControl(theArgument as VolunteerModel), "Volunteer", theResult, theCloseCallBack);
+                        break;
+                    case Views.ADD_EDIT_TIME_CLOCK_ENTRY when theArgument is Tuple<VolunteerModel, VolunteerTimeClockModel> theEntry:
+                        ShowControl(new TimeClockEntryControl(theEntry.Item1, theEntry.Item2), "Time Clock Entry", theResult, theCloseCallBack);
+                        break;
+                    case Views.UPDATE_VOLUNTEER_PASSWORD:
+                        ShowControl(new UpdateVolunteerPasswordControl(theArgument as VolunteerModel), "Update Volunteer Password", theResult, theCloseCallBack);
+                        break;
+                    case Views.MANAGE_USERS:
+                        // Users are saved in their own popup: the caller hears of the list when it closes
+                        ShowControl(new UsersControl(), "Users", null, theCloseCallBack, false, theOnClosed: theResult);
+                        break;
+                    case Views.ADD_EDIT_USER:
+                        ShowControl(new AddEditUserControl(theArgument as UserModel), "User", theResult, theCloseCallBack);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;
