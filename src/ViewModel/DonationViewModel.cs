@@ -306,8 +306,8 @@ namespace WelnoVo.ViewModel
                 if (!IsSaved(returnedDonation)) { return; }
 
                 Result.Status = IsNew ?
-                    ResultStatus.RECORD_CREATED :
-                    ResultStatus.RECORD_UPDATED;
+                    ResultStatus.ADDED :
+                    ResultStatus.UPDATED;
                 App.AddAuditEntry($"Donation {Result.Status}", myOriginalDonation.ToString(), returnedDonation.ToString());
 
                 Result.Object = returnedDonation;
@@ -397,6 +397,7 @@ namespace WelnoVo.ViewModel
         {
             Donation.DonationDate = DateTime.Now;
             DonationDateDisplayDate = Donation.DonationDate.ToString();
+            OnPropertyChanged(nameof(Donation));
         }
 
         private void ProcessCmdAddDonor()

@@ -520,7 +520,7 @@ namespace WelnoVo.ViewModel
             }
 
             // Increment the Default count by 50 and try again
-            return GetDonationTypeDefault(theMaxCount + 50, theDonationTypeCount++);
+            return GetDonationTypeDefault(theMaxCount + 50, ++theDonationTypeCount);
         }
 
         private string GetDonationTypeDescriptionWithCount(DonationTypeModel theDonationType)
@@ -535,7 +535,7 @@ namespace WelnoVo.ViewModel
                 return "../Images/user.png";
             }
 
-            return App.UserImageSourceURLBase + Donor.ImageSource;
+            return App.DonorImageSourceURLBase + Donor.ImageSource;
         }
 
         private int GetDonationTypeCount(string theDonationType)
@@ -786,9 +786,9 @@ namespace WelnoVo.ViewModel
                     return;
                 }
 
-                Result.Status = IsNew ? ResultStatus.ADDED : ResultStatus.CHANGED;
+                Result.Status = IsNew ? ResultStatus.ADDED : ResultStatus.UPDATED;
 
-                App.AddAuditEntry($"Volunteer {Result.Status}", myOriginalDonor.ToString(), savedDonor.ToString());
+                App.AddAuditEntry($"Donor {Result.Status}", myOriginalDonor.ToString(), savedDonor.ToString());
                 Result.Object = savedDonor;
                 theCallback?.Invoke();
             }
