@@ -355,6 +355,19 @@ namespace WelnoVo
                         // The registration never calls back itself: its result is the popup closing
                         ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
                         break;
+                    case Views.DONORS:
+                        ShowWindow(new DonorsView(), theResult);
+                        break;
+                    case Views.DONOR:
+                        ShowControl(new DonorControl(theArgument as DonorModel), "Donor", theResult, theCloseCallBack);
+                        break;
+                    case Views.DONATION:
+                        var theDonorDonation = (Tuple<DonorModel, DonationModel>)theArgument;
+                        ShowControl(new DonationControl(theDonorDonation.Item1, theDonorDonation.Item2), "Donation", theResult, theCloseCallBack);
+                        break;
+                    case Views.DONATION_TYPE:
+                        ShowControl(new DonationTypeControl(theArgument as DonationTypeModel), "Donation Type", theResult, theCloseCallBack);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;

@@ -29,6 +29,7 @@ namespace WelnoVo.Common.Controls
             InitializeComponent();
             myViewModel = new DonationTypeViewModel(null, this.Description, theDonationType);
             this.DataContext = myViewModel;
+            myViewModel.OnSetZIndex += OnSetZIndex;
         }
 
         #endregion Constructors
@@ -105,7 +106,7 @@ namespace WelnoVo.Common.Controls
         {
             theArgs.Handled = true;
 
-            if ((theSender as bool?) == true || myViewModel.Result.Status != DataModelStatus.New)
+            if ((theSender as bool?) == true || myViewModel.Result.Status != ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }

@@ -40,6 +40,7 @@ namespace WelnoVo.Common.Controls
         {
             myViewModel.LoadSelectedItems += OnLoadSelectedItems;
             myViewModel.SelectUnselectAll += OnSelectUnselectAll;
+            myViewModel.OnSetZIndex += OnSetZIndex;
         }
 
         #endregion Methods

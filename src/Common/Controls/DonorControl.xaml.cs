@@ -178,7 +178,7 @@ namespace WelnoVo.Common.Controls
         {
             theArgs.Handled = true;
 
-            if ((theSender as bool?) == true || myViewModel.Result.Status != Enums.DataModelStatus.New)
+            if ((theSender as bool?) == true || myViewModel.Result.Status != Enums.ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }
