@@ -355,6 +355,9 @@ namespace WelnoVo
                         // The registration never calls back itself: its result is the popup closing
                         ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
                         break;
+                    case Views.REPORTS:
+                        ShowWindow(new ReportsView(theArgument as ReportType? ?? ReportType.CLIENTS), theResult);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;

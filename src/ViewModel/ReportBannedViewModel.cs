@@ -1,4 +1,5 @@
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Helpers;
@@ -524,6 +525,10 @@ namespace WelnoVo.ViewModel
             }
 
             var selClient = myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            if (selClient != null)
+            {
+                App.ShowView(Views.ADDEDITCLIENT, App.Clients.FirstOrDefault(x => x.ClientID == selClient.ClientID));
+            }
         }
 
         private int? GetSelectedClientID()
@@ -564,7 +569,7 @@ namespace WelnoVo.ViewModel
 
             myRunReportEventArgs.ReportCompletedCallback?.Invoke(theReportName);
 
-            App.ShowMessageBox("Check-Ins Report", msg, MessageBoxImage.Asterisk, MessageBoxButton.OK);
+            App.ShowMessageBox("Banned Report", msg, MessageBoxImage.Asterisk, MessageBoxButton.OK);
         }
 
         /* Public Interface */

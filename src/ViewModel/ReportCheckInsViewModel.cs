@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Input;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.CustomerComperers;
-using static WelnoVo.Common.CommonConstants;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common;
 using System.Threading.Tasks;
 using System.Windows.Controls;
@@ -644,7 +644,7 @@ namespace WelnoVo.ViewModel
             List<string> filterByItems = new List<string>();
 
             filterByItems.Add("All");
-            filterByItems.AddRange(App.ActivityTypes.Where(x => App.ActivityTypeEventTypeRels.Any(y => y.ActivityTypeID == x.ActivityTypeID && y.EventTypeID == (int)EventTypes.CheckIn)).Select(x => x.Description).OrderBy(z => z).ToList());
+            filterByItems.AddRange(App.ActivityTypes.Where(x => App.ActivityTypeEventTypeRels.Any(y => y.ActivityTypeID == x.ActivityTypeID && y.EventTypeID == (int)EventTypes.CHECK_IN)).Select(x => x.Description).OrderBy(z => z).ToList());
             
             SelectedFilterByCategoryItem = "All";
             FilterByCategoryItems = filterByItems;
@@ -754,6 +754,7 @@ namespace WelnoVo.ViewModel
             if (mySelectedEthnicityIDs == null || !mySelectedEthnicityIDs.Any()) 
             {
                 myFilteredItemsCache = myFilteredItemsCache.Where(x => x.ClientEthnicityID < 0).ToList();
+                return;
             }
 
             myFilteredItemsCache = myFilteredItemsCache.Where(x => mySelectedEthnicityIDs.Any(y => x.ClientEthnicityID == y)).ToList();
@@ -1107,7 +1108,11 @@ namespace WelnoVo.ViewModel
             int? selClientID = GetSelectedClientID();
             if (!selClientID.HasValue) { return; }
             
-            myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            ClientCheckedInModel selClient = myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            if (selClient != null)
+            {
+                App.ShowView(Views.ADDEDITCLIENT, App.Clients.FirstOrDefault(x => x.ClientID == selClient.ClientID));
+            }
         }
 
         private int? GetSelectedClientID()

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using WelnoVo.Common;
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.ExtensionMethods;
 using WelnoVo.Common.Factories;
 using WelnoVo.Common.Helpers;
@@ -318,7 +319,9 @@ namespace WelnoVo.ViewModel
             if (!selClientID.HasValue)
                 return;
 
-            myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            TrespassedClientRelModel selClient = myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            if (selClient != null)
+                App.ShowView(Views.ADDEDITCLIENT, App.Clients.FirstOrDefault(x => x.ClientID == selClient.ClientID));
         }
 
         private int? GetSelectedClientID()
@@ -358,7 +361,7 @@ namespace WelnoVo.ViewModel
             // Increment Reports Tab reports name.
             myRunReportEventArgs.ReportCompletedCallback?.Invoke(theReportName);
 
-            App.ShowMessageBox("Check-Ins Report", myMessage, MessageBoxImage.Asterisk, MessageBoxButton.OK);
+            App.ShowMessageBox("Trespassed Report", myMessage, MessageBoxImage.Asterisk, MessageBoxButton.OK);
         }
 
         public void RunReport(object theSender, RunReportEventArgs theReportArgs)

@@ -14,6 +14,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using WelnoVo.Common.CustomEventArgs;
+using WelnoVo.Common.Enums;
 using WelnoVo.Common.ExtensionMethods;
 using DataGridRow = System.Windows.Controls.DataGridRow;
 using Point = System.Windows.Point;
@@ -461,7 +462,9 @@ namespace WelnoVo.ViewModel
             if (selClientID == null)
                 return;
 
-            myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            var selClient = myClientsCache.FirstOrDefault(x => x.ClientID == selClientID);
+            if (selClient != null)
+                App.ShowView(Views.ADDEDITCLIENT, App.Clients.FirstOrDefault(x => x.ClientID == selClient.ClientID));
         }
 
         /// <summary>
@@ -508,7 +511,7 @@ namespace WelnoVo.ViewModel
                              : "Report could not be created. Check error logs and try again.";
 
             myRunReportEventArgs.ReportCompletedCallback?.Invoke(theReportName);
-            App.ShowMessageBox("Check-Ins Report", msg, MessageBoxImage.Asterisk, MessageBoxButton.OK);
+            App.ShowMessageBox("Verbal Warnings Report", msg, MessageBoxImage.Asterisk, MessageBoxButton.OK);
 
         }
 

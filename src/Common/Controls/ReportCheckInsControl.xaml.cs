@@ -60,6 +60,7 @@ namespace WelnoVo.Common.Controls
 
         public override void Init()
         {
+            BuildColumnHeaders();
             RegisterEventHandlers();
             myViewModel.Init();
         }
