@@ -21,9 +21,10 @@ namespace WelnoVo.ViewModel
 
         public ReportVolunteersViewModel(Window theWindow, string theTitle) : base(theWindow, theTitle, "Volunteers Report")
         {
+            SelectedDateRangeFilterItem = "All";
         }
 
-        public List<string> DateRangeFilterItems { get; } = new List<string> { "Birthdate", "Create Date" };
+        public List<string> DateRangeFilterItems { get; } = new List<string> { "All", "Birthdate", "Create Date" };
 
         public void Init()
         {
