@@ -387,6 +387,9 @@ namespace WelnoVo
                     case Views.DONATION_TYPE:
                         ShowControl(new DonationTypeControl(theArgument as DonationTypeModel), "Donation Type", theResult, theCloseCallBack);
                         break;
+                    case Views.REPORTS:
+                        ShowWindow(new ReportsView(theArgument as ReportType? ?? ReportType.CLIENTS), theResult);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;
