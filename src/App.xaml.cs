@@ -355,6 +355,27 @@ namespace WelnoVo
                         // The registration never calls back itself: its result is the popup closing
                         ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
                         break;
+                    case Views.SYSTEM_SETTINGS:
+                        ShowWindow(new SystemSettingsView(), theResult);
+                        break;
+                    case Views.APPLICATION_ERROR_LOGS:
+                        ShowControl(new ApplicationErrorLogsControl(), "Application Error Logs", theResult, theCloseCallBack, false);
+                        break;
+                    case Views.AUDIT_LOGS:
+                        ShowControl(new AuditLogsControl(), "Audit Logs", theResult, theCloseCallBack, false);
+                        break;
+                    case Views.ACTIVITY_TYPE:
+                        ShowControl(new ActivityTypeControl(theArgument as ActivityTypeModel), "Activity Type", theResult, theCloseCallBack);
+                        break;
+                    case Views.ETHNICITY:
+                        ShowControl(new EthnicityControl(theArgument as EthnicityModel), "Race", theResult, theCloseCallBack);
+                        break;
+                    case Views.STATE:
+                        ShowControl(new StateControl(theArgument as StateModel), "State", theResult, theCloseCallBack);
+                        break;
+                    case Views.ACTIVITY_LOG_POPUP:
+                        ShowControl(new ActivityLogControl(theArgument as ActivityLogModel), "Activity Log", theResult, theCloseCallBack);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;

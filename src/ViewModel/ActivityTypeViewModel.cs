@@ -118,7 +118,7 @@ namespace WelnoVo.ViewModel
                     return;
                 }
 
-                Result.Status = IsNew ? ResultStatus.SUCCESS_NEW : ResultStatus.SUCCESS_UPDATED;
+                Result.Status = IsNew ? ResultStatus.ADDED : ResultStatus.UPDATED;
                 App.AddAuditEntry($"ActivityType {Result.Status}", myOriginalActivityType.ToString(), newActivityType.ToString());
                 Result.Object = newActivityType;
                 theSaveCallback?.Invoke();

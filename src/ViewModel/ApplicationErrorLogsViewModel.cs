@@ -266,21 +266,7 @@ namespace WelnoVo.ViewModel
 
         private void CopySelectedErrorLogsToClipboard()
         {
-            List<ErrorLogModel> theSelectedErrorLogs = GetSelectedErrorLogs?.Invoke();
-            if (theSelectedErrorLogs == null || (theSelectedErrorLogs is not null && !theSelectedErrorLogs.Any()))
-            {
-                DisplayUpdateMessage("Select one or more error logs to copy.");
-                return;
-            }
-
-            StringBuilder theStringBuilder = new StringBuilder();
-            foreach (var theErrorLog in theSelectedErrorLogs)
-            {
-                theStringBuilder.AppendLine(theErrorLog.ToString()).AppendLine();
-            }
-
-            Clipboard.SetText(theStringBuilder.ToString());
-            DisplayUpdateMessage($"{theSelectedErrorLogs.Count} error log(s) copied to clipboard.");
+            CopyToClipboard(GetSelectedErrorLogs?.Invoke(), "error log");
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
@@ -94,6 +96,53 @@ namespace WelnoVo.ViewModel
         {
             if (myWindow != null)
                 myWindow.Dispatcher.BeginInvoke(new Action(() => myWindow.Close()));
+        }
+
+        /// <summary>
+        ///     Copies the items to the clipboard, each followed by a blank line; asks for a selection when there is none
+        /// </summary>
+        protected void CopyToClipboard<T>(List<T> theItems, string theItemName)
+        {
+            if (theItems == null || !theItems.Any())
+            {
+                DisplayUpdateMessage($"Select one or more {theItemName}s to copy.");
+                return;
+            }
+
+            Clipboard.SetText(string.Concat(theItems.Select(x => x + Environment.NewLine + Environment.NewLine)));
+            DisplayUpdateMessage($"{theItems.Count} {theItemName}(s) copied to clipboard.");
+        }
+
+        /// <summary>
+        ///     Leaves out the items in use, saying which, and asks to confirm deleting the others; returns the items to delete
+        /// </summary>
+        protected List<T> ConfirmDelete<T>(List<T> theItems, Func<T, bool> theIsInUse, Func<T, string> theDescription, string theItemsName)
+        {
+            var theItemsInUse = theItems.Where(theIsInUse).ToList();
+            if (theItemsInUse.Any())
+                App.ShowMessageBox($"{theItemsName} In Use", $"The following {theItemsName.ToLower()} are in use and will not be deleted:\n\n{string.Join("\n", theItemsInUse.Select(x => " - " + theDescription(x)))}");
+
+            var theItemsToDelete = theItems.Except(theItemsInUse).ToList();
+            if (theItemsToDelete.Any() && App.ShowMessageBox("Confirm Delete", $"Are you sure you want to delete the {theItemsToDelete.Count} selected {theItemsName.ToLower()}?\n\nThis cannot be undone.", MessageBoxImage.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                return theItemsToDelete;
+
+            return new List<T>();
+        }
+
+        /// <summary>
+        ///     The server returns the items it did not delete: true when it returned none, and each deletion goes to the
+        ///     audit log; else the user is told the deletion may have failed
+        /// </summary>
+        protected bool ProcessDeleted<T>(List<T> theReturnedItems, List<T> theItems, string theAuditName)
+        {
+            if (theReturnedItems.Any(x => x != null))
+            {
+                App.ShowMessageBox("Deletion Error", $"The selected items ({theItems.Count}) may not have deleted successfully.\n\nRefresh the data to confirm expected data exists.", MessageBoxImage.Error);
+                return false;
+            }
+
+            theItems.ForEach(x => App.AddAuditEntry($"{theAuditName} DELETED", x.ToString(), Common.Constants.NO_DATA));
+            return true;
         }
         #endregion
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using WelnoVo.Common.Enums;
 using WelnoVo.ViewModel;
 
 namespace WelnoVo.Common.Controls
@@ -56,7 +57,7 @@ namespace WelnoVo.Common.Controls
         {
             theArgs.Handled = true;
 
-            if (!((theSender as bool? == true) && myViewModel.Result.Status == Model.ResultStatusEnum.Success))
+            if ((theSender as bool? == true) || myViewModel.Result.Status != ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }

@@ -32,6 +32,9 @@ namespace WelnoVo.Common.Controls
         {
             myViewModel.LoadSelectedItems += OnLoadSelectedItems;
             myViewModel.SelectUnselectAll += OnSelectUnselectAll;       
+            myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
+            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            myViewModel.OnSetZIndex += OnSetZIndex;
         }
         public void OnDisplayUpdateMessage(object theSender, RoutedEventArgs theArgs)
         {

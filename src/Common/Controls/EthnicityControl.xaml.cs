@@ -29,6 +29,9 @@ namespace WelnoVo.Common.Controls
             InitializeComponent();
             myViewModel = new EthnicityViewModel(null, this.Description, theEthnicity);
             this.DataContext = myViewModel;
+            myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
+            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            myViewModel.OnSetZIndex += OnSetZIndex;
         }
 
         #endregion Constructors
@@ -105,7 +108,7 @@ namespace WelnoVo.Common.Controls
         {
             theArgs.Handled = true;
 
-            if ((theSender as bool?) == true || myViewModel.Result.Status != DataModelStatus.New)
+            if ((theSender as bool?) == true || myViewModel.Result.Status != ResultStatus.NO_CHANGE)
             {
                 SaveCallBack?.Invoke(myViewModel.Result, new EventArgs());
             }

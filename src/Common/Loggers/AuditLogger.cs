@@ -17,7 +17,7 @@ namespace WelnoVo.Common.Loggers
         {
             await Task.Factory.StartNew(() =>
             {
-                var logs = this.GetAuditLogs();
+                var logs = this.GetAuditLogs(DateTime.Now);
                 logs.Add(theAuditLog);
 
                 var json = JsonConvert.SerializeObject(logs);
@@ -26,9 +26,12 @@ namespace WelnoVo.Common.Loggers
             }).ConfigureAwait(true);
         }
 
-        private List<AuditLogModel> GetAuditLogs()
+        /// <summary>
+        /// The entries of the audit log of the given day
+        /// </summary>
+        public List<AuditLogModel> GetAuditLogs(DateTime theDate)
         {
-            var field = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
+            var field = string.Format(App.FILE_PATH_AUDIT_LOG, theDate.ToString("MMMM_dd_yyyy_dddd"));
             var contents = Services.FileService.Instance.ReadFromFile(field);
             return JsonConvert.DeserializeObject<List<AuditLogModel>>(contents) ?? new List<AuditLogModel>();
         }
