@@ -158,17 +158,7 @@ namespace WelnoVo.ViewModel
                     MessageBoxImage.Question, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 return false;
 
-            // The delete succeeded when the answer holds no item
-            List<T> theAnswer = await theDelete(theItems).ConfigureAwait(false);
-            if (theAnswer == null || theAnswer.Any(x => x != null))
-            {
-                App.ShowMessageBox("Oops, something happened", "That delete request didn't quite work.\n\nTry that again.\n\nIf the problem persists, check the application error logs and contact tech support",
-                    MessageBoxImage.Error);
-                return false;
-            }
-
-            theItems.ForEach(x => App.AddAuditEntry($"{theName} DELETED", x.ToString(), Common.Constants.NO_DATA));
-            return true;
+            return ProcessDeleted(await theDelete(theItems).ConfigureAwait(false), theItems, theName);
         }
 
         /// <summary>
