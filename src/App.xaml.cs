@@ -355,6 +355,62 @@ namespace WelnoVo
                         // The registration never calls back itself: its result is the popup closing
                         ShowControl(new ProductRegistrationControl(), "Product Registration", null, theCloseCallBack, false, theOnClosed: theResult);
                         break;
+                    case Views.VOLUNTEERS:
+                        ShowWindow(new VolunteersView(), theResult);
+                        break;
+                    case Views.VOLUNTEER:
+                        ShowControl(new VolunteerControl(theArgument as VolunteerModel), "Volunteer", theResult, theCloseCallBack);
+                        break;
+                    case Views.ADD_EDIT_TIME_CLOCK_ENTRY when theArgument is Tuple<VolunteerModel, VolunteerTimeClockModel> theEntry:
+                        ShowControl(new TimeClockEntryControl(theEntry.Item1, theEntry.Item2), "Time Clock Entry", theResult, theCloseCallBack);
+                        break;
+                    case Views.UPDATE_VOLUNTEER_PASSWORD:
+                        ShowControl(new UpdateVolunteerPasswordControl(theArgument as VolunteerModel), "Update Volunteer Password", theResult, theCloseCallBack);
+                        break;
+                    case Views.MANAGE_USERS:
+                        // Users are saved in their own popup: the caller hears of the list when it closes
+                        ShowControl(new UsersControl(), "Users", null, theCloseCallBack, false, theOnClosed: theResult);
+                        break;
+                    case Views.ADD_EDIT_USER:
+                        ShowControl(new AddEditUserControl(theArgument as UserModel), "User", theResult, theCloseCallBack);
+                        break;
+                    case Views.DONORS:
+                        ShowWindow(new DonorsView(), theResult);
+                        break;
+                    case Views.DONOR:
+                        ShowControl(new DonorControl(theArgument as DonorModel), "Donor", theResult, theCloseCallBack);
+                        break;
+                    case Views.DONATION:
+                        var theDonorDonation = (Tuple<DonorModel, DonationModel>)theArgument;
+                        ShowControl(new DonationControl(theDonorDonation.Item1, theDonorDonation.Item2), "Donation", theResult, theCloseCallBack);
+                        break;
+                    case Views.DONATION_TYPE:
+                        ShowControl(new DonationTypeControl(theArgument as DonationTypeModel), "Donation Type", theResult, theCloseCallBack);
+                        break;
+                    case Views.REPORTS:
+                        ShowWindow(new ReportsView(theArgument as ReportType? ?? ReportType.CLIENTS), theResult);
+                        break;
+                    case Views.SYSTEM_SETTINGS:
+                        ShowWindow(new SystemSettingsView(), theResult);
+                        break;
+                    case Views.APPLICATION_ERROR_LOGS:
+                        ShowControl(new ApplicationErrorLogsControl(), "Application Error Logs", theResult, theCloseCallBack, false);
+                        break;
+                    case Views.AUDIT_LOGS:
+                        ShowControl(new AuditLogsControl(), "Audit Logs", theResult, theCloseCallBack, false);
+                        break;
+                    case Views.ACTIVITY_TYPE:
+                        ShowControl(new ActivityTypeControl(theArgument as ActivityTypeModel), "Activity Type", theResult, theCloseCallBack);
+                        break;
+                    case Views.ETHNICITY:
+                        ShowControl(new EthnicityControl(theArgument as EthnicityModel), "Race", theResult, theCloseCallBack);
+                        break;
+                    case Views.STATE:
+                        ShowControl(new StateControl(theArgument as StateModel), "State", theResult, theCloseCallBack);
+                        break;
+                    case Views.ACTIVITY_LOG_POPUP:
+                        ShowControl(new ActivityLogControl(theArgument as ActivityLogModel), "Activity Log", theResult, theCloseCallBack);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;
