@@ -411,6 +411,34 @@ namespace WelnoVo
                     case Views.ACTIVITY_LOG_POPUP:
                         ShowControl(new ActivityLogControl(theArgument as ActivityLogModel), "Activity Log", theResult, theCloseCallBack);
                         break;
+                    case Views.ADD_EDIT_CHECK_IN when theArgument is ActivityLogModel theCheckIn:
+                        ShowControl(new ClientCheckInControl(Clients.FirstOrDefault(x => x.ClientID == theCheckIn.ClientID), theCheckIn), "Client Check-In", theResult, theCloseCallBack);
+                        break;
+                    case Views.ADD_EDIT_NOTE:
+                        ShowControl(new ClientNoteControl(theArgument as ActivityLogModel), "Client Note", theResult, theCloseCallBack);
+                        break;
+                    case Views.CLIENT_MESSAGE when theArgument is Tuple<ClientMessageModel, ClientModelExtended> theMessage:
+                        ShowControl(new ClientMessageControl(theMessage.Item1, theMessage.Item2), "Client Message", theResult, theCloseCallBack);
+                        break;
+                    case Views.CLIENT_MESSAGES:
+                        ShowControl(new ClientMessagesControl(), "Unread Client Messages", theResult, theCloseCallBack, false);
+                        break;
+                    case Views.ADD_EDIT_BANNED when theArgument is Tuple<ClientModelExtended, BannedClientRelModel> theBan:
+                        ShowControl(new ClientBannedControl(theBan.Item1, theBan.Item2), "Banned", theResult, theCloseCallBack);
+                        break;
+                    case Views.ADD_EDIT_TRESPASSED when theArgument is Tuple<ClientModelExtended, TrespassedClientRelModel> theTrespass:
+                        ShowControl(new ClientTrespassedControl(theTrespass.Item1, theTrespass.Item2), "Trespassed", theResult, theCloseCallBack);
+                        break;
+                    case Views.VERBAL_WARNING when theArgument is Tuple<ClientVerbalWarningRelModel, ClientModelExtended> theWarning:
+                        ShowControl(new ClientVerbalWarningControl(theWarning.Item1, theWarning.Item2), "Verbal Warning", theResult, theCloseCallBack);
+                        break;
+                    case Views.CLIENT_IMPORT:
+                        // The import calls back on every close
+                        ShowControl(new ImportControl(), "Import Clients", theResult ?? ((s, e) => { }), theCloseCallBack, theSaveBtnText: "Import");
+                        break;
+                    case Views.CLIENT_ADMIN:
+                        ShowWindow(new ClientAdminView(), theResult);
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;
@@ -427,6 +455,9 @@ namespace WelnoVo
             {
                 switch (view)
                 {
+                    case Views.ADDEDITCLIENT:
+                        ShowWindow(new AddEditClientView(theClient, theSaveCallback));
+                        break;
                     default:
                         LogError(null, $"There is no screen for {view}.");
                         break;

@@ -221,7 +221,7 @@ namespace WelnoVo.ViewModel
             BannedClient.ReOrientationDate = null;
 
             myOriginalBannedClient.ReOrientationDate = null;
-            SelectedPresetDateRangeItem = "6 Months";
+            SelectedPresetDateRangeItem = "Today";
         }
 
 
@@ -324,7 +324,10 @@ namespace WelnoVo.ViewModel
             finally
             {
                 StartStopWaitSpinner(false);
-                theCallback?.Invoke();
+                if (Result.Status == ResultStatus.ADDED || Result.Status == ResultStatus.UPDATED)
+                {
+                    theCallback?.Invoke();
+                }
             }
         }
 

@@ -248,8 +248,6 @@ namespace WelnoVo.ViewModel
 
                 Result.ClientMessage = addedMessage.First();
                 Result.Status = ResultStatus.ADDED;
-
-                theCallBack?.Invoke();
             }
             catch (Exception ex)
             {

@@ -110,7 +110,7 @@ namespace WelnoVo.ViewModel
                 Result.ActivityLog = activityLogs.First();
             }
             catch (Exception ex) { App.LogError(ex, $"The following error occured while attempting to add the note.\n\n{ex.Message}.\n\nClose this window. Confirm the note was not actually added. If it did not add, try again.\n\nIf the problem persists, contact tech support.", true); }
-            finally { StartStopWaitSpinner(false); theSaveCallback?.Invoke(); }
+            finally { StartStopWaitSpinner(false); if (Result.Status == ResultStatus.ADDED || Result.Status == ResultStatus.UPDATED) { theSaveCallback?.Invoke(); } }
         }
 
 

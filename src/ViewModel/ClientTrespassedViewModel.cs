@@ -407,7 +407,10 @@ namespace WelnoVo.ViewModel
 			finally
 			{
 				StartStopWaitSpinner(false);
-				theCallback?.Invoke();
+				if (Result.Status == ResultStatus.ADDED || Result.Status == ResultStatus.UPDATED)
+				{
+					theCallback?.Invoke();
+				}
 			}
 		}
 

@@ -250,7 +250,10 @@ namespace WelnoVo.ViewModel
             finally
             {
                 StartStopWaitSpinner(false);
-                theSaveCompleteCallback?.Invoke();
+                if (Result.Status == ResultStatus.ADDED || Result.Status == ResultStatus.UPDATED)
+                {
+                    theSaveCompleteCallback?.Invoke();
+                }
             }
         }
 

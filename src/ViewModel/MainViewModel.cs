@@ -719,6 +719,8 @@ namespace WelnoVo.ViewModel
                 case "CheckIn":
                     SetTabDashboardUI(true);
                     SetTabAdminToolsUI(false);
+                    if (ViewModelHelperModerator.ViewModelHelperClientCheckIns.AddCheckInEnabled)
+                        ViewModelHelperModerator.ViewModelHelperClientCheckIns.ProcessCmdCheckIn("AddNew");
                     break;
 
                 case "AddNewClient":
@@ -730,11 +732,15 @@ namespace WelnoVo.ViewModel
                 case "SendMessage":
                     SetTabDashboardUI(true);
                     SetTabAdminToolsUI(false);
+                    if (SelectedSearchClient.ClientID > 0)
+                        ViewModelHelperModerator.ViewModelHelperClientMessaging.ProcessCmdMessage("AddNew");
                     break;
 
                 case "AddNote":
                     SetTabDashboardUI(true);
                     SetTabAdminToolsUI(false);
+                    if (SelectedSearchClient.ClientID > 0)
+                        ViewModelHelperModerator.ViewModelHelperClientNotes.ProcessCmdNote("AddNew");
                     break;
 
                 case "AdminTools":
@@ -795,10 +801,11 @@ namespace WelnoVo.ViewModel
             App.ShowView(Views.ADDEDITCLIENT, SelectedSearchClient, AddEditClientSaveResult);
         }
 
-        public void ProcessCmdDeleteClient(ClientModelExtended theClientModel)
+        public async void ProcessCmdDeleteClient(ClientModelExtended theClientModel)
         {
             ViewModelIsBusy = true;
-            DeleteClientAsync(theClientModel);
+            await DeleteClientAsync(theClientModel);
+            ViewModelIsBusy = false;
         }
 
         private void ProcessCmdAddClient()
@@ -883,6 +890,7 @@ namespace WelnoVo.ViewModel
         private async Task LoadViewModelHelpersAsync()
         {
             StartStopWaitLoadSelectedClientData(true);
+            await ViewModelHelperModerator.LoadViewModelHelpers(SelectedSearchClient, LoadViewModelHelperCallback).ConfigureAwait(false);
         }
 
         private void LoadViewModelHelperCallback()

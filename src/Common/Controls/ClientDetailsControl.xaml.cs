@@ -1,3 +1,6 @@
+using WelnoVo.Model;
+using WelnoVo.ViewModel.V3;
+
 namespace WelnoVo.Common.Controls
 {
     /// <summary>
@@ -5,9 +8,10 @@ namespace WelnoVo.Common.Controls
     /// </summary>
     public partial class ClientDetailsControl : BaseUserControl
     {
-        public ClientDetailsControl() : base("")
+        public ClientDetailsControl(ClientModelExtended theClient = null) : base("")
         {
             InitializeComponent();
+            DataContext = new ClientDetailsViewModel(null, "Client Details") { Client = theClient };
         }
     }
 }
