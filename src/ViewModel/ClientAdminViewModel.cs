@@ -531,6 +531,7 @@ namespace WelnoVo.ViewModel
 
         private void ImagesDownloadResult(List<FileParamsResult> theResults)
         {
+            var theClients = myClientItemsCache.ToList();
             myClientItemsCache.Clear();
 
             foreach (FileParamsResult c_result in theResults.Where(x => x.ResultStatus.Equals(ResultStatus.SUCCESS)))
@@ -540,7 +541,7 @@ namespace WelnoVo.ViewModel
                     bool isParsed = Int32.TryParse(c_result.FileParams.FileName.Split('_').Last().Replace(".jpg", string.Empty), out int clientID);
                     if (!isParsed) continue;
 
-                    ClientModelExtended c_client = myClientItemsCache.FirstOrDefault(x => x.ClientID == clientID);
+                    ClientModelExtended c_client = theClients.FirstOrDefault(x => x.ClientID == clientID);
 
                     if (c_client == null) continue;
 
