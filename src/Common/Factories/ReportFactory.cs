@@ -25,7 +25,9 @@ namespace WelnoVo.Common.Factories
             switch (theReportType)
             {
                 case ReportType.CLIENTS: return new ReportClientsControl();
+                case ReportType.CHECK_INS: return new ReportCheckInsControl();
                 case ReportType.VERBAL_WARNINGS: return new ReportVerbalWarningsControl();
+                case ReportType.TRESPASSED: return new ReportTrespassedControl();
                 case ReportType.BANNED: return new ReportBannedControl();
                 case ReportType.VOLUNTEER: return new ReportVolunteersControl();
                 case ReportType.VOLUNTEER_TIME_CLOCK_ENTRIES: return new ReportVolunteersTimeClockEntriesControl();
