@@ -20,6 +20,7 @@ using WelnoVo.Common.Windows;
 using WelnoVo.Model;
 using WelnoVo.Repository;
 using WelnoVo.View;
+using WelnoVo.View.V3;
 using WelnoVo.ViewModel;
 
 namespace WelnoVo
@@ -492,9 +493,11 @@ namespace WelnoVo
         /// </summary>
         private static void ShowBusyPopup(BaseUserControl theControl, string theTitle, EventHandler theResult)
         {
-            myBusyPopup = new BasePopupView(new BasePopupViewParams { UserControl = theControl, PopupTitle = theTitle, CallBack = theResult, ResizeMode = ResizeMode.NoResize });
-            myBusyPopup.Owner = GetActiveWindow();
-            myBusyPopup.Show();
+            var thePopup = new BasePopupView(new BasePopupViewParams { UserControl = theControl, PopupTitle = theTitle, CallBack = theResult, ResizeMode = ResizeMode.NoResize });
+            thePopup.Closed += (s, e) => myBusyPopup = null;
+            thePopup.Owner = GetActiveWindow();
+            myBusyPopup = thePopup;
+            thePopup.Show();
         }
 
         /// <summary>
@@ -510,18 +513,64 @@ namespace WelnoVo
         }
 
         /// <summary>
-        ///     Loads the system lists, then the clients, and calls the handler when all is loaded
+        ///     Loads the system lists and the clients, and calls the handler when all is loaded
         /// </summary>
         public static void LoadSystemTypeData(EventHandler theOnLoaded)
         {
-            ShowPopup(Views.LOADING_TYPES_POPUP, null, async (s, e) =>
+            ShowPopup(Views.LOADING_TYPES_POPUP, null, (s, e) =>
             {
-                await RefreshClientsAsync();
                 SystemDataInitialized = ClientTypes.Any() && EventTypes.Any() && ActivityTypes.Any() && ActivityTypeEventTypeRels.Any() && States.Any() && Ethnicities.Any() && DonationTypes.Any();
                 theOnLoaded?.Invoke(s, e);
             });
         }
 
+        /// <summary>
+        ///     Opens the login window; not while the program is closing
+        /// </summary>
+        public static void ShowLogin()
+        {
+            if (myIsClosing)
+                return;
+
+            Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                var theLogin = new LoginView();
+                // Closing the login window, rather than logging in, ends the program
+                theLogin.Closed += (s, e) => { if (Current.MainWindow == theLogin) CloseApp(); };
+                Current.MainWindow = theLogin;
+                theLogin.Show();
+            }));
+        }
+
+        /// <summary>
+        ///     Starts the user's session: loads the system data if it is not loaded yet, then opens the main window
+        /// </summary>
+        public static void LoginSuccessful(UserModel theUser)
+        {
+            Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                CurrentUser = theUser;
+                SessionID = new Random().Next(1, int.MaxValue);
+                AddAuditEntry("Login Successful", $"{theUser.FirstName} {theUser.LastName} ({theUser.UserID})");
+
+                if (InitializeSystemData && !SystemDataInitialized)
+                    LoadSystemTypeData((s, e) => ShowMainWindow());
+                else
+                    ShowMainWindow();
+            }));
+        }
+
+        private static void ShowMainWindow()
+        {
+            Current.Dispatcher.Invoke(() =>
+            {
+                var theLogin = Current.MainWindow;
+                var theMainWindow = new MainWindow();
+                Current.MainWindow = theMainWindow;
+                theMainWindow.Show();
+                theLogin?.Close();
+            });
+        }
         #endregion
 
         #region Start-Up
@@ -538,6 +587,8 @@ namespace WelnoVo
             myNetCommsService = new NetCommsService();
             myNetCommsService.OnNetworkStatusChanged = OnNetworkStatusChanged;
             myNetCommsService.Start();
+
+            ShowLogin();
         }
 
         private void OnAppExit(object theSender, ExitEventArgs theArgs)

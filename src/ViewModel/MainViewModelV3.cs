@@ -87,6 +87,10 @@ namespace WelnoVo.ViewModel {
 			}
 		}
 
+		public bool SearchByNickname { get; set; }
+
+		public bool SearchExactMatch { get; set; }
+
 		public string ClientsFoundHeader => string.Format("{0} Clients Found", ClientSearchItems?.Count);
 		public string FamilyHeader => string.Format("   Family ({0})   ", GetSelectedSearchClientFamilyCount());
 
@@ -514,6 +518,7 @@ namespace WelnoVo.ViewModel {
 				, UpdateSelectedClientStatus
 				, null);
 			ViewModelHelperModerator.UpdateMainViewProperties = UpdateProperties;
+			ProcessCmdShowClientDetails();
 			ProcessCmdBtnMenu("Dashboard");
 
 			SelectedSearchClient = new ClientModelExtended();
@@ -728,6 +733,20 @@ namespace WelnoVo.ViewModel {
 			StartSearchAsync(theSearch);
 		}
 
+		public void SearchClients() {
+			SearchClients(SearchClientText ?? string.Empty);
+		}
+
+		/// <summary>
+		/// A client matches by ID or name, or by nickname; an exact match is the whole ID, name or nickname.
+		/// </summary>
+		private bool IsSearchMatch(ClientModelExtended theClient, string theSearchText) {
+			var theValues = SearchByNickname
+				? new[] { theClient.Nickname }
+				: new[] { theClient.ClientID.ToString(), theClient.FullName, theClient.FullClientIdentifier };
+			return theValues.Any(x => x != null && (SearchExactMatch ? x.ToLower() == theSearchText : x.ToLower().Contains(theSearchText)));
+		}
+
 		private async Task StartSearchAsync(String theSearchText) {
 			await Task.Factory.StartNew(() => {
 				AllClients = new ObservableCollection<ClientModelExtended>();
@@ -738,8 +757,7 @@ namespace WelnoVo.ViewModel {
 				}
 
 				string searchText = theSearchText.ToLower().Trim();
-				filterdClients = App.Clients.Where(x => x.FullClientIdentifier.ToLower()
-				                                         .Contains(searchText)).ToList();
+				filterdClients = App.Clients.Where(x => IsSearchMatch(x, searchText)).ToList();
 				Application.Current.Dispatcher.Invoke(() => {
 					ClientSearchItems = new ObservableCollection<ClientModelExtended>(
 						filterdClients.OrderBy(x => x.FullName));

@@ -43,6 +43,10 @@ namespace WelnoVo.ViewModel
                 , LoadUsersAsync()
                 , LoadEthnicities()
                 , LoadDonationTypes()
+                , LoadClients()
+                , LoadClientMessages()
+                , LoadTrespassedClientRelsAsync()
+                , LoadBannedClientRelsAsync()
             };
 
             try

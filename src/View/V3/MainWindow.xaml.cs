@@ -8,7 +8,7 @@ using WelnoVo.Common.CustomEventArgs;
 using WelnoVo.Common.Enums;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Model;
-using WelnoVo.ViewModel.V3;
+using WelnoVo.ViewModel;
 using Clipboard = System.Windows.Clipboard;
 using MenuItem = System.Windows.Controls.MenuItem;
 using Image = System.Windows.Controls.Image;
@@ -19,7 +19,7 @@ namespace WelnoVo.View.V3
 {
     public partial class MainWindow
     {
-        private MainWindowViewModel _viewModel;
+        private MainViewModelV3 _viewModel;
 
         public MainWindow()
         {
@@ -29,7 +29,7 @@ namespace WelnoVo.View.V3
 
         private void Init()
         {
-            _viewModel = new MainWindowViewModel(this, App.Version);
+            _viewModel = new MainViewModelV3(this, App.Version);
             DataContext = _viewModel;
 
             RegisterEvents();
@@ -78,7 +78,7 @@ namespace WelnoVo.View.V3
  
         private void ClientSearchResultItem_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-          
+            Button_ClickClientDetails(sender, e);
         }
 
         private void ClientSearchResultItem_OnKeyUp(object sender, KeyEventArgs e) { }
@@ -147,7 +147,7 @@ namespace WelnoVo.View.V3
         private void Button_ClickClientDetails(object sender, RoutedEventArgs e)
         {
             gridSelectedClientView.Children.Clear();
-            gridSelectedClientView.Children.Add(new ClientDetailsControl());
+            gridSelectedClientView.Children.Add(new ClientDetailsControl(_viewModel.SelectedSearchClient));
         }
 
         private void Button_ClickClientContacts(object sender, RoutedEventArgs e)
@@ -183,7 +183,7 @@ namespace WelnoVo.View.V3
 
         public void miAddNewClient_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs args)
         {
-            App.ShowView(Views.ADDEDITCLIENT);
+            _viewModel.CmdBtnMenu.Execute(Common.Constants.Tabs.ADDNEWCLIENT);
         }
 
         public void miDonors_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs args)
