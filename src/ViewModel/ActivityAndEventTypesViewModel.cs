@@ -339,7 +339,7 @@ namespace WelnoVo.ViewModel
         {
             var theRel = myActivityTypeEventTypeRelsCache.FirstOrDefault(x => x.ID == theID);
 
-            // The check box also reports the saved value when the list is shown
+            // Nothing to save when the value is the saved one
             if (theRel == null || theRel.IsDefault == theIsDefault)
             {
                 return;

@@ -94,12 +94,7 @@ namespace WelnoVo.ViewModel
         /// </summary>
         public bool Close()
         {
-            if (!HasChanges)
-            {
-                return true;
-            }
-
-            return App.ShowMessageBox("Close Without Saving?", "Oops, it looks like there are unsaved changes. Are you sure you want to close the window?\n\nAll changes will be lost.", MessageBoxImage.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+            return ConfirmCloseWithChanges();
         }
 
         #endregion

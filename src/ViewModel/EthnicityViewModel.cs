@@ -93,50 +93,17 @@ namespace WelnoVo.ViewModel
         /// </summary>
         public async Task SaveAsync(Action theCallback)
         {
-            if (IsBusy)
+            if (string.IsNullOrEmpty(Ethnicity.Name))
             {
+                App.ShowMessageBox("Required Data Missing", "Oops, it looks like the Name is missing.\n\nRace not saved.", MessageBoxImage.Information, MessageBoxButton.OK);
                 return;
             }
 
-            try
-            {
-                StartStopWaitSpinner(true);
-
-                if (string.IsNullOrEmpty(Ethnicity.Name))
-                {
-                    App.ShowMessageBox("Required Data Missing", "Oops, it looks like the Name is missing.\n\nRace not saved.", MessageBoxImage.Information, MessageBoxButton.OK);
-                    return;
-                }
-
-                var theEthnicities = new List<EthnicityModel> { Ethnicity };
-                theEthnicities = IsNew
+            var theEthnicities = new List<EthnicityModel> { Ethnicity };
+            await SaveResultAsync(Result, IsNew, async () => (IsNew
                     ? await SystemDataController.Instance.AddEthnicitiesAsync(theEthnicities).ConfigureAwait(false)
-                    : await SystemDataController.Instance.UpdateEthnicitiesAsync(theEthnicities).ConfigureAwait(false);
-
-                var theResult = theEthnicities.FirstOrDefault();
-
-                // Confirm the save actually happened correctly
-                if (theResult == null || theResult.EthnicityID <= 0)
-                {
-                    App.ShowMessageBox("Oops, that's not right.", "For some reason the race did not save properly.\n\nPlease try that again.\n\nIf the problem persists, check the application error logs and contact tech support.", MessageBoxImage.Error, MessageBoxButton.OK);
-                    return;
-                }
-
-                Result.Status = IsNew ? ResultStatus.ADDED : ResultStatus.UPDATED;
-
-                App.AddAuditEntry($"Ethnicity {Result.Status}", myOriginalEthnicity.ToString(), theResult.ToString());
-
-                Result.Object = theResult;
-                theCallback?.Invoke();
-            }
-            catch (Exception e)
-            {
-                App.LogError(e, $"An error occurred saving ethnicity - {Ethnicity}: {e.Message}", false);
-            }
-            finally
-            {
-                StartStopWaitSpinner(false);
-            }
+                    : await SystemDataController.Instance.UpdateEthnicitiesAsync(theEthnicities).ConfigureAwait(false)).FirstOrDefault(),
+                x => x != null && x.EthnicityID > 0, "Ethnicity", myOriginalEthnicity.ToString(), theCallback);
         }
 
         public bool CancelConfirmed()

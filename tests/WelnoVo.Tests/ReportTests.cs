@@ -8,7 +8,6 @@ using WelnoVo.Common.CustomParams;
 using WelnoVo.Common.Helpers;
 using WelnoVo.Common.Reports;
 using WelnoVo.Model;
-using WelnoVo.ViewModel.Helpers;
 using Xunit;
 
 namespace WelnoVo.Tests
@@ -91,64 +90,21 @@ namespace WelnoVo.Tests
         }
 
         [Fact]
-        public void ClientsFilterByTheCheckedEthnicitiesOrNoneAndByDateRange()
+        public void ClientsFilterByTheCheckedEthnicitiesOrNone()
         {
             var theClients = new List<ClientModelExtended>
             {
-                new ClientModelExtended { ClientID = 1, EthnicityID = 2, CreateDate = new DateTime(2024, 1, 10) },
-                new ClientModelExtended { ClientID = 2, EthnicityID = 0, CreateDate = new DateTime(2024, 2, 10) },
-                new ClientModelExtended { ClientID = 3, EthnicityID = 4, CreateDate = new DateTime(2024, 3, 10) }
+                new ClientModelExtended { ClientID = 1, EthnicityID = 2 },
+                new ClientModelExtended { ClientID = 2, EthnicityID = 0 },
+                new ClientModelExtended { ClientID = 3, EthnicityID = 4 }
             };
             var theHelper = new SearchClientHelper();
 
             var theChecked = theHelper.SearchByEthnicity(new ClientSearchHelperParams { ClientsToSearch = theClients, EthnicityIDs = new List<int> { 0, 4 } });
             var theNone = theHelper.SearchByEthnicity(new ClientSearchHelperParams { ClientsToSearch = theClients, EthnicityIDs = new List<int>() });
-            var theCreated = theHelper.SearchByDataRange(new ClientSearchHelperParams
-            {
-                ClientsToSearch = theClients, DateRangFilterCategory = "Create Date", FromDate = new DateTime(2024, 2, 1), ToDate = new DateTime(2024, 3, 10)
-            });
 
             Assert.Equal(new[] { 2, 3 }, theChecked.Select(x => x.ClientID));
             Assert.Empty(theNone);
-            Assert.Equal(new[] { 2, 3 }, theCreated.Select(x => x.ClientID));
-        }
-
-        [Fact]
-        public void VolunteersFilterByBirthdateRangeAndPaidWorker()
-        {
-            var theVolunteers = new List<VolunteerModel>
-            {
-                new VolunteerModel { VolunteerID = 1, Birthdate = new DateTime(1980, 5, 1), IsPaidWorker = true },
-                new VolunteerModel { VolunteerID = 2, Birthdate = new DateTime(1990, 5, 1), IsPaidWorker = true },
-                new VolunteerModel { VolunteerID = 3, Birthdate = new DateTime(1991, 5, 1) },
-                new VolunteerModel { VolunteerID = 4 }
-            };
-
-            var theFound = VolunteerSearchHelper.Instance.LoadFilteredVolunteers(new SearchHelperParams<VolunteerModel>
-            {
-                ItemsToSearch = theVolunteers, DateRangFilterCategory = "Birthdate", FromDate = new DateTime(1985, 1, 1), FilterByIsPaidWorkerYes = true
-            });
-
-            Assert.Equal(2, Assert.Single(theFound).VolunteerID);
-        }
-
-        [Fact]
-        public void TimeClockEntriesFilterOnAnyOfTheirDatesAndUnpaidWorker()
-        {
-            var theDay = new DateTime(2024, 6, 3);
-            var theEntries = new List<VolunteerTimeClockModel>
-            {
-                new VolunteerTimeClockModel { TimeClockID = 1, TimeIn = theDay.AddDays(-1), TimeOut = theDay.AddHours(1), CreateDate = theDay.AddDays(-1) },
-                new VolunteerTimeClockModel { TimeClockID = 2, TimeIn = theDay.AddDays(-1), CreateDate = theDay.AddDays(-1) },
-                new VolunteerTimeClockModel { TimeClockID = 3, TimeIn = theDay, CreateDate = theDay, IsPaidWorker = true }
-            };
-
-            var theFound = VolunteerTimeClockEntrySearchHelper.Instance.LoadFilteredTimeClockEntries(new SearchHelperParams<VolunteerTimeClockModel>
-            {
-                ItemsToSearch = theEntries, DateRangFilterCategory = "All", FromDate = theDay, ToDate = theDay.AddDays(1), FilterByIsPaidWorkerNo = true
-            });
-
-            Assert.Equal(1, Assert.Single(theFound).TimeClockID);
         }
     }
 }

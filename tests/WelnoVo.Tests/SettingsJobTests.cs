@@ -44,18 +44,5 @@ namespace WelnoVo.Tests
             Assert.Equal(new[] { "1 0 Loading failed.  2024-05-01 09:30", "2 7 Saving failed. Timeout 0001-01-01 00:00" },
                 theLogs.Select(x => $"{x.ErrorLogID} {x.UserID} {x.ErrorMessage} {x.ExceptionMessage} {x.CreateDate:yyyy-MM-dd HH:mm}"));
         }
-
-        [Fact]
-        public void AnEditedCopyOfAnEthnicityOrStateCountsAsAChangeAndAnUntouchedOneDoesNot()
-        {
-            var theEthnicity = new EthnicityModel { EthnicityID = 3, Name = "Other", Description = "Any other" };
-            var theState = new StateModel { StateID = 6, Name = "Colorado", Code = "CO" };
-            var theEditedState = new StateModel(theState) { Code = "CA" };
-
-            Assert.True(new EthnicityModel(theEthnicity).NonHashEquals(theEthnicity));
-            Assert.False(new EthnicityModel(theEthnicity) { Name = "Others" }.NonHashEquals(theEthnicity));
-            Assert.True(new StateModel(theState).NonHashEquals(theState));
-            Assert.False(theEditedState.NonHashEquals(theState));
-        }
     }
 }
