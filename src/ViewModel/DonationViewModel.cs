@@ -154,7 +154,7 @@ namespace WelnoVo.ViewModel
                 }
                 catch { }
 
-                OnPropertyChanged("Value");
+                OnPropertyChanged(nameof(DonationValue));
                 OnPropertyChanged(nameof(Donation));
             }
         }

@@ -486,7 +486,7 @@ namespace WelnoVo.ViewModel
         {
             // All
             theSelectedDonationType = string.IsNullOrEmpty(theSelectedDonationType) ? SelectedDonationType : theSelectedDonationType;
-            if (theSelectedDonationType.Equals($"{"All"} ({myDonationsCache.Count})"))
+            if (theSelectedDonationType.StartsWith($"{"All"} ("))
             {
                 return myDonationsCache;
             }

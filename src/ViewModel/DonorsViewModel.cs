@@ -817,7 +817,7 @@ namespace WelnoVo.ViewModel {
         private async Task StartSearchAsync() {
             await Task.Factory.StartNew(() => {
 
-                if (string.IsNullOrEmpty(SearchText.Trim())) {
+                if (string.IsNullOrEmpty(SearchText?.Trim())) {
                     Donors = new ObservableCollection<DonorModel>(GetDonorsFromCache());
                 }
                 else {

@@ -72,16 +72,10 @@ namespace WelnoVo.ViewModel
         #region Methods
 
         /// <summary>
-        /// Saves the entry if its time out does not come before its time in
+        /// Saves the entry
         /// </summary>
         public async Task SaveAsync(Action theCallback)
         {
-            if (TimeOut < TimeIn)
-            {
-                App.ShowMessageBox("Invalid Time Out", "The time out cannot come before the time in.\n\nEntry not saved.", MessageBoxImage.Information);
-                return;
-            }
-
             await SaveResultAsync(Result, IsNew, () => IsNew ? VolunteerController.Instance.AddTimeClockEntryAsync(TimeClockEntry) : VolunteerController.Instance.UpdateTimeClockEntryAsync(TimeClockEntry),
                 x => x?.TimeClockID > 0, "Time Clock Entry", myOriginalTimeClockEntry.ToString(), theCallback);
         }

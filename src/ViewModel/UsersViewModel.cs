@@ -40,7 +40,6 @@ namespace WelnoVo.ViewModel
         private ICommand myCmdEditUser;
         private ICommand myCmdDeleteUsers;
         private ICommand myCmdRefreshUsers;
-        private ICommand myCmdClearSearchText;
 
         #endregion /Class Members
 
@@ -100,8 +99,6 @@ namespace WelnoVo.ViewModel
         public ICommand CmdDeleteUsers => myCmdDeleteUsers ?? (myCmdDeleteUsers = new Updater<object>(x => DeleteUsersAsync()));
 
         public ICommand CmdRefreshUsers => myCmdRefreshUsers ?? (myCmdRefreshUsers = new Updater<object>(x => LoadUsersAsync()));
-
-        public ICommand CmdClearSearchText => myCmdClearSearchText ?? (myCmdClearSearchText = new Updater<object>(x => SearchText = string.Empty));
 
         #endregion /Properties
 
