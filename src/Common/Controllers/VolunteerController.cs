@@ -177,9 +177,9 @@ namespace WelnoVo.Common.Controllers
                 return App.VolunteerTimeClockHTTPHelperService.GetCollectionFrom(response);
             }
 
-            public async Task<VolunteerTimeClockModel> DeleteTimeClockEntry(int theVolunteerID)
+            public async Task<VolunteerTimeClockModel> DeleteTimeClockEntry(int theTimeClockID)
             {
-                string uri = $"{{0}}/volunteer/timeClockEntry/delete/{Path.DirectorySeparatorChar}{theVolunteerID}{Path.DirectorySeparatorChar}";
+                string uri = $"{{0}}/volunteer/timeClockEntry/delete/{Path.DirectorySeparatorChar}{theTimeClockID}{Path.DirectorySeparatorChar}";
                 HttpResponseMessage response = await App.RESTfulService.DeleteAsync(UriFormatter.GetUriBuilder(uri, "")).ConfigureAwait(false);
 
                 return App.VolunteerTimeClockHTTPHelperService.GetSingleItemFrom(response);
