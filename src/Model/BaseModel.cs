@@ -54,7 +54,7 @@ namespace WelnoVo.Model {
             return base.GetHashCode();
         }
 
-        public bool HasChanges(T theOther) => !NonHashEquals(theOther);
+        protected virtual bool HasChanges() => false;
 
         public override string ToString() {
 

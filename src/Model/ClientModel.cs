@@ -279,6 +279,7 @@ namespace WelnoVo.Model
         public bool IsInactive { get; set; }
 
         [ColumnHeaderIgnore]
+        [JsonConverter(typeof(CustomJsonBooleanConverter))]
         public double InactiveDayCount { get; set; }
 
         [PropertyDisplayName("Image")]

@@ -99,6 +99,7 @@ namespace WelnoVo.Model
                 myUnreadMessageCount = value;
                 OnPropertyChanged("UnreadMessageCount");
                 OnPropertyChanged("HasUnreadMessages");
+                OnPropertyChanged("HasUrgentUnreadMessage");
                 OnPropertyChanged("ClientHasMessageImagePath");
                 OnPropertyChanged("ClientHasMessageNumberIndicator");
             }

@@ -11,16 +11,16 @@ namespace Syroot.Windows.IO
 
     public class KnownFolder
     {
+        private readonly KnownFolderType myType;
+
         public KnownFolder(KnownFolderType theType)
         {
-            Type = theType;
+            myType = theType;
         }
-
-        public KnownFolderType Type { get; }
 
         /// <summary>
         ///     The folder's path under the user's profile, e.g. C:\Users\name\Downloads.
         /// </summary>
-        public string Path => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), Type.ToString());
+        public string Path => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), myType.ToString());
     }
 }

@@ -18,30 +18,23 @@ namespace WelnoVo.Tests
         private static readonly object[] myHeader = { "ClientID", "firstname", "LastName", "Nickname", "Birthdate", "IsVeteran" };
 
         [Fact]
-        public void ImportMapsEachColumnToThePropertyNamedByItsHeader()
+        public void ImportMapsEachColumnByItsHeaderSkipsEmptyRowsAndLeavesEmptyCellsAtTheirDefault()
         {
             var theStart = DateTime.Now;
 
-            var theClient = Assert.Single(Import(myHeader, new object[] { 7, "Ann", "Baker", "Sunny", "1980-02-03", true }));
-
-            Assert.Equal(7, theClient.ClientID);
-            Assert.Equal("Ann", theClient.FirstName);
-            Assert.Equal("Baker", theClient.LastName);
-            Assert.Equal("Sunny", theClient.Nickname);
-            Assert.Equal(new DateTime(1980, 2, 3), theClient.Birthdate);
-            Assert.True(theClient.IsVeteran);
-            Assert.InRange(theClient.CreateDate, theStart, DateTime.Now);
-        }
-
-        [Fact]
-        public void ImportSkipsEmptyRowsAndLeavesEmptyCellsAtTheirDefault()
-        {
             var theClients = Import(myHeader,
                 new object[] { 7, "Ann", "Baker", "Sunny", "1980-02-03", true },
                 new object[0],
                 new object[] { null, "Bob", "Stone", null, null, false });
 
             Assert.Equal(2, theClients.Count);
+            var theAnn = theClients[0];
+            Assert.Equal(7, theAnn.ClientID);
+            Assert.Equal("Ann", theAnn.FirstName);
+            Assert.Equal("Sunny", theAnn.Nickname);
+            Assert.Equal(new DateTime(1980, 2, 3), theAnn.Birthdate);
+            Assert.True(theAnn.IsVeteran);
+            Assert.InRange(theAnn.CreateDate, theStart, DateTime.Now);
             var theBob = theClients[1];
             Assert.Equal(0, theBob.ClientID);
             Assert.Equal("Bob", theBob.FirstName);

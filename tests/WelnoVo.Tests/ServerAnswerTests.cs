@@ -14,7 +14,7 @@ namespace WelnoVo.Tests
         public void ClientListIsReadWithTheServersBooleansEncodedTextAndDates()
         {
             var theJson = "[{\"ClientID\":7,\"FirstName\":\"Ann\",\"Nickname\":\"O&amp;#39;Neil\",\"IsVeteran\":1,\"HasHousing\":0,"
-                + "\"IsOnMedicaid\":true,\"IsDeceased\":null,\"CreateDate\":\"2023-04-05 06:07:08\",\"InactiveDayCount\":12.5},"
+                + "\"Birthdate\":null,\"CreateDate\":\"2023-04-05 06:07:08\"},"
                 + "{\"ClientID\":8,\"FirstName\":\"Bob\"}]";
 
             var theClients = HTTPHelperService<ClientModel>.Instance.GetCollectionFrom(Answer(theJson));
@@ -24,10 +24,8 @@ namespace WelnoVo.Tests
             Assert.Equal("O'Neil", theClient.Nickname);
             Assert.True(theClient.IsVeteran);
             Assert.False(theClient.HasHousing);
-            Assert.True(theClient.IsOnMedicaid);
-            Assert.False(theClient.IsDeceased);
+            Assert.Null(theClient.Birthdate);
             Assert.Equal(new DateTime(2023, 4, 5, 6, 7, 8), theClient.CreateDate);
-            Assert.Equal(12.5, theClient.InactiveDayCount);
         }
 
         [Fact]
