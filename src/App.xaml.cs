@@ -434,8 +434,7 @@ namespace WelnoVo
                         ShowControl(new ClientVerbalWarningControl(theWarning.Item1, theWarning.Item2), "Verbal Warning", theResult, theCloseCallBack);
                         break;
                     case Views.CLIENT_IMPORT:
-                        // The import calls back on every close
-                        ShowControl(new ImportControl(), "Import Clients", theResult ?? ((s, e) => { }), theCloseCallBack, theSaveBtnText: "Import");
+                        ShowControl(new ImportControl(), "Import Clients", theResult, theCloseCallBack, theSaveBtnText: "Import");
                         break;
                     case Views.CLIENT_ADMIN:
                         ShowWindow(new ClientAdminView(), theResult);
@@ -448,16 +447,17 @@ namespace WelnoVo
         }
 
         /// <summary>
-        ///     Opens a client's screen; the callback gets the saved client
+        ///     Opens a client's screen on the given tab; the save callback gets the saved client, the close callback is
+        ///     called when the screen closes through its Save or Close button
         /// </summary>
-        public static void ShowView(Views view, ClientModelExtended theClient = null, Action<ClientModelExtended> theSaveCallback = null)
+        public static void ShowView(Views view, ClientModelExtended theClient = null, Action<ClientModelExtended> theSaveCallback = null, Action theCloseCallBack = null, PartnerTabItem theTabItem = PartnerTabItem.GENERAL)
         {
             Current.Dispatcher.Invoke(() =>
             {
                 switch (view)
                 {
                     case Views.ADDEDITCLIENT:
-                        ShowWindow(new AddEditClientView(theClient, theSaveCallback));
+                        ShowWindow(new AddEditClientView(theClient, theSaveCallback, theCloseCallBack, theTabItem));
                         break;
                     default:
                         LogError(null, $"There is no screen for {view}.");

@@ -542,6 +542,7 @@ namespace WelnoVo.ViewModel
             await ViewModelHelperModerator.ViewModelHelperBannedClients.LoadSelectedClientBannedItemsAsync();
             await ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings.LoadSelectedClientVerbalWarningsAsync();
             await ViewModelHelperModerator.ViewModelHelperClientCheckIns.LoadClientCheckInsAsync(Client);
+            await ViewModelHelperModerator.ViewModelHelperClientMessaging.LoadSelectedClientMessagesAsync();
             ViewModelHelperModerator.ViewModelHelperClientMessaging.TiClientMessagesIsSelected = _selectedPartnerTabItem == PartnerTabItem.MESSAGES;
 
             OnPropertyChanged(nameof(Client));

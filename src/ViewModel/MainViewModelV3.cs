@@ -942,8 +942,9 @@ namespace WelnoVo.ViewModel {
 				"No Data");
 			DisplayUpdateMessage(theClientToDelete.FullName +
 			                     " was successfully deleted.");
-			mySelectedSearchClientIndexCache = GetClientIDAfter(theClientToDelete);
+			int clientIDAfter = GetClientIDAfter(theClientToDelete);
 			DeleteFromClientCache(theClientToDelete);
+			mySelectedSearchClientIndexCache = myClientSearchItems.IndexOf(myClientSearchItems.FirstOrDefault(x => x.ClientID == clientIDAfter));
 			await App.RefreshClientsAsync().ConfigureAwait(false);
 			SearchClients(string.Empty);
 		}

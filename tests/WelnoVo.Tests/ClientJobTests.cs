@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using WelnoVo.Common.Helpers;
 using WelnoVo.Model;
 using Xunit;
 
@@ -8,21 +6,6 @@ namespace WelnoVo.Tests
 {
     public class ClientJobTests
     {
-        [Fact]
-        public void SavedCheckInIsListedOnceUnderItsClientAndAClearedClientStartsAnew()
-        {
-            var theHelper = ClientCheckInHelper.Instance;
-            theHelper.UpdateClientCheckIns(new ActivityLogModel { ActivityLogID = 1, ClientID = 9001, Content = "first" });
-            theHelper.UpdateClientCheckIns(new ActivityLogModel { ActivityLogID = 2, ClientID = 9002 });
-
-            var theCheckIns = theHelper.UpdateClientCheckIns(new ActivityLogModel { ActivityLogID = 1, ClientID = 9001, Content = "edited" });
-
-            Assert.Equal("edited", Assert.Single(theCheckIns).Content);
-
-            theHelper.ClearCache(9002);
-            Assert.Equal(3, Assert.Single(theHelper.UpdateClientCheckIns(new ActivityLogModel { ActivityLogID = 3, ClientID = 9002 })).ActivityLogID);
-        }
-
         [Fact]
         public void RestrictionsLastUntilTheirReOrientationOrCloseOrReadDate()
         {

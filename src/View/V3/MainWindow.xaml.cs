@@ -78,7 +78,7 @@ namespace WelnoVo.View.V3
  
         private void ClientSearchResultItem_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Button_ClickClientDetails(sender, e);
+          
         }
 
         private void ClientSearchResultItem_OnKeyUp(object sender, KeyEventArgs e) { }

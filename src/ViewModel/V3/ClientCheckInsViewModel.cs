@@ -23,7 +23,6 @@ namespace WelnoVo.ViewModel.V3
         public EventHandler OnCheckInItemAdded;
         public EventHandler OnCheckInItemDeleted;
         private Action<int> myLoadedCallback;
-        private DateRangeModel myDateRange;
         #endregion
 
         #region Member Variables
@@ -342,7 +341,6 @@ namespace WelnoVo.ViewModel.V3
         public async Task LoadClientCheckInsAsync(ClientModelExtended theClient, Action<int> theCallback = null, DateRangeModel theDateRange = null)
         {
             SelectedSearchClient = theClient;
-            myDateRange = theDateRange;
             myLoadedCallback = theCallback;
             UpdateProperties();
 
@@ -352,7 +350,6 @@ namespace WelnoVo.ViewModel.V3
         private void LoadClientCheckInsResult(ClientModelExtended theClient, List<ActivityLogModel> theClientCheckIns)
         {
             SelectedClientCheckInItems = new ObservableCollection<ActivityLogModel>(theClientCheckIns
-                .Where(x => myDateRange == null || !myDateRange.FromDateIsValid || !myDateRange.ToDateIsValid || x.ActualDate.IsWithinDateRange(myDateRange.FromDate, myDateRange.ToDate))
                 .OrderByDescending(x => x.ActualDate)
                 .ThenBy(y => y.ActivityTypeFormatted)
                 .ToList());

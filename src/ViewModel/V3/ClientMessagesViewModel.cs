@@ -29,11 +29,8 @@ namespace WelnoVo.ViewModel.V3
             {
                 myMessages = value;
                 OnPropertyChanged("Messages");
-                OnPropertyChanged("HeaderText");
             }
         }
-
-        public string HeaderText => $"Unread Messages ({Messages.Count})";
         #endregion
 
         #region Contructor
@@ -66,7 +63,7 @@ namespace WelnoVo.ViewModel.V3
         }
 
         /// <summary>
-        /// Opens the client of the message, and reloads the unread messages after it is saved
+        /// Opens the client of the message on its messages, and reloads the unread messages when it closes
         /// </summary>
         public void ProcessCmdViewMessage(int theClientID)
         {
@@ -74,7 +71,7 @@ namespace WelnoVo.ViewModel.V3
             if (client == null)
                 return;
 
-            App.ShowView(Views.ADDEDITCLIENT, client, x => _ = InitAsync());
+            App.ShowView(Views.ADDEDITCLIENT, client, null, () => _ = InitAsync(), PartnerTabItem.MESSAGES);
         }
         #endregion
     }
