@@ -108,50 +108,17 @@ namespace WelnoVo.ViewModel
         /// <param name="theCallback"></param>
         public async Task SaveAsync(Action theCallback)
         {
-            if (IsBusy)
+            // Confirm all the new fields have been filled out properly
+            if (ValidateRequiredFields() == false)
             {
                 return;
             }
 
-            try
-            {
-                StartStopWaitSpinner(true);
-
-                // Confirm all the new fields have been filled out properly
-                if (ValidateRequiredFields() == false)
-                {
-                    return;
-                }
-
-                List<DonationTypeModel> _donationTypes = IsNew
-                    ? await SystemDataController.Instance.AddDonationTypesAsync(new List<DonationTypeModel>() { DonationType }).ConfigureAwait(false)
-                    : await SystemDataController.Instance.UpdateDonationTypesAsync(new List<DonationTypeModel>() { DonationType }).ConfigureAwait(false);
-
-                DonationTypeModel _result = _donationTypes.FirstOrDefault();
-
-                // Confirm the save actually happened correctly
-                if (_result == null || _result.DonationTypeID <= 0)
-                {
-                    App.ShowMessageBox("Oops, that's not right.", "For some reason the donation type did not save properly for\n\n" + DonationType + "\n\nPlease try that again.\n\nIf the problem persists, check the application error logs and contact tech support.", MessageBoxImage.Error, MessageBoxButton.OK);
-                    return;
-                }
-
-                // Let caller and user know it worked
-                Result.Status = IsNew ? Common.Enums.ResultStatus.ADDED : Common.Enums.ResultStatus.UPDATED;
-
-                App.AddAuditEntry($"Donation Type {Result.Status}", myOriginalDonationType.ToString(), _result.ToString());
-
-                Result.Object = _result;
-                theCallback?.Invoke();
-            }
-            catch (Exception e)
-            {
-                App.LogError(e, $"An error occurred saving donation type - {DonationType}: {e.Message}", false);
-            }
-            finally
-            {
-                StartStopWaitSpinner(false);
-            }
+            var theDonationTypes = new List<DonationTypeModel> { DonationType };
+            await SaveResultAsync(Result, IsNew, async () => (IsNew
+                    ? await SystemDataController.Instance.AddDonationTypesAsync(theDonationTypes).ConfigureAwait(false)
+                    : await SystemDataController.Instance.UpdateDonationTypesAsync(theDonationTypes).ConfigureAwait(false)).FirstOrDefault(),
+                x => x != null && x.DonationTypeID > 0, "Donation Type", myOriginalDonationType.ToString(), theCallback);
         }
 
         /// <summary>
