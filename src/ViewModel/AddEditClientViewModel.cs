@@ -545,7 +545,12 @@ namespace WelnoVo.ViewModel
             await ViewModelHelperModerator.ViewModelHelperClientMessaging.LoadSelectedClientMessagesAsync();
             ViewModelHelperModerator.ViewModelHelperClientMessaging.TiClientMessagesIsSelected = _selectedPartnerTabItem == PartnerTabItem.MESSAGES;
 
-            OnPropertyChanged(nameof(Client));
+            // the copy carries the client's standing and counts, as the main window's client does
+            Client.UnreadMessageCount = ViewModelHelperModerator.ViewModelHelperClientMessaging.GetUnreadMessageCount(Client.ClientID);
+            Client.VerbalWarningCount = ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings.GetClientVerbalWarningCount(Client.ClientID);
+            Client.IsTrespassed = ViewModelHelperModerator.ViewModelHelperTrespassedClients.IsClientTrespassed(Client.ClientID);
+            Client.IsBanned = ViewModelHelperModerator.ViewModelHelperBannedClients.IsClientBanned(Client.ClientID);
+            Client = Client;
         }
 
         private void LoadClientTypes()

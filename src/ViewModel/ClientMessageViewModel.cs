@@ -225,7 +225,7 @@ namespace WelnoVo.ViewModel
         {
             try
             {
-                if(IsBusy)
+                if(IsBusy || !IsEditingEnabled)
                 {
                     return;
                 }

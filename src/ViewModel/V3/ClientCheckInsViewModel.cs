@@ -303,6 +303,7 @@ namespace WelnoVo.ViewModel.V3
             StartStopWaitLoadCheckIns(true);
 
             ClientCheckedInItems = new ObservableCollection<ClientCheckedInModel>();
+            myClientCheckInItemsCache = new List<ClientCheckedInModel>();
             CheckedInClientCount = 0;
             CheckInCount = 0;
 
