@@ -569,6 +569,9 @@ namespace WelnoVo
                 Current.MainWindow = theMainWindow;
                 theMainWindow.Show();
                 theLogin?.Close();
+
+                // The login's wait cursor ends here
+                System.Windows.Input.Mouse.OverrideCursor = null;
             });
         }
         #endregion

@@ -222,6 +222,10 @@ namespace WelnoVo.ViewModel
                 myActivityTypesCache = await SystemDataController.Instance.GetAllActivityTypesAsync().ConfigureAwait(false);
                 myActivityTypesInUse = await SystemDataController.Instance.GetActivityTypesInUse().ConfigureAwait(false);
                 myActivityTypeEventTypeRelsCache = await SystemDataController.Instance.GetAllActivityTypeEventTypeRelsAsync().ConfigureAwait(false);
+
+                // The rest of the program offers what this tab lists, changes included
+                App.ActivityTypes = myActivityTypesCache;
+                App.ActivityTypeEventTypeRels = myActivityTypeEventTypeRelsCache;
                 EventTypes = (await SystemDataController.Instance.GetAllEventTypesAsync().ConfigureAwait(false)).OrderBy(x => x.Description).ToList();
                 SelectedEventType = EventTypes.FirstOrDefault(x => x.EventTypeID == SelectedEventType?.EventTypeID);
                 RefreshActivityTypes();

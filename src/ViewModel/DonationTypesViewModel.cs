@@ -182,6 +182,7 @@ namespace WelnoVo.ViewModel
                     .OrderBy(x => x.FullDescription)
                     .ThenBy(x => x.DonationTypeID)
                     .ToList());
+                App.DonationTypes = DonationTypes.ToList();
                 SetSelectAll(false);
             });
         }

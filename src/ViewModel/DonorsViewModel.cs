@@ -515,6 +515,7 @@ namespace WelnoVo.ViewModel {
             if (SelectedDonor == null) { return; }
 
             App.ShowPopup(Views.DONOR, SelectedDonor, DonorResult);
+            LoadDonations();
         }
 
         /// <summary>

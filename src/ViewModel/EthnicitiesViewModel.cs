@@ -245,6 +245,7 @@ namespace WelnoVo.ViewModel
       Application.Current.Dispatcher.Invoke(new Action(() =>
       {
         this.Ethnicities = new ObservableCollection<EthnicityModel>(this.myEthnicitiesCache.OrderBy(x => x.Description).ThenBy(x => x.EthnicityID).ToList());
+        App.Ethnicities = this.Ethnicities.ToList();
         this.SetSelectAll(false);
       }));
     }

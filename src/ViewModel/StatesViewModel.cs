@@ -106,6 +106,7 @@ namespace WelnoVo.ViewModel
                 StartStopWaitSpinner(true);
                 var theStates = await SystemDataController.Instance.GetAllStatesAsync().ConfigureAwait(false);
                 States = new ObservableCollection<StateModel>(theStates.OrderBy(x => x.Name));
+                App.States = theStates;
                 myStatesInUse = await SystemDataController.Instance.GetStatesInUseAsync().ConfigureAwait(false);
             }
             catch (Exception exc)

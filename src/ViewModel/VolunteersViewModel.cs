@@ -492,6 +492,7 @@ namespace WelnoVo.ViewModel
                 return;
 
             App.ShowPopup(view: Views.VOLUNTEER, theArgument: SelectedVolunteer, theResult: VolunteerResult);
+            LoadTimeClockEntries();
         }
 
         void VolunteerResult(object theSender, EventArgs theArgs)
@@ -506,16 +507,18 @@ namespace WelnoVo.ViewModel
 
         async Task DeleteVolunteersAsync()
         {
-            if (SelectedVolunteers.Count <= 0) return;
-            if (!DeleteVolunteersConfirmed(theSelectedVolunteers: SelectedVolunteers)) return;
+            List<VolunteerModel> selectedVolunteers = SelectedVolunteers;
 
-            LogDeletions(theSelectedVolunteers: SelectedVolunteers);
+            if (selectedVolunteers.Count <= 0) return;
+            if (!DeleteVolunteersConfirmed(theSelectedVolunteers: selectedVolunteers)) return;
 
-            List<VolunteerModel> deletedVolunteers = await VolunteerController.Instance.DeleteVolunteersAsync(theVolunteersToDelete: SelectedVolunteers).ConfigureAwait(false);
+            LogDeletions(theSelectedVolunteers: selectedVolunteers);
+
+            List<VolunteerModel> deletedVolunteers = await VolunteerController.Instance.DeleteVolunteersAsync(theVolunteersToDelete: selectedVolunteers).ConfigureAwait(false);
 
             if (!VolunteerDeletedSuccessfully(theDeletedVolunteers: deletedVolunteers)) return;
 
-            UpdateWithDeletedVolunteer(theDeletedVolunteers: SelectedVolunteers);
+            UpdateWithDeletedVolunteer(theDeletedVolunteers: selectedVolunteers);
         }
 
         bool DeleteVolunteersConfirmed(List<VolunteerModel> theSelectedVolunteers)

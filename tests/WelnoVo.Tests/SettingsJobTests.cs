@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using WelnoVo.Common;
+using WelnoVo.Common.Loggers;
 using WelnoVo.Common.Service;
 using WelnoVo.Model;
 using Xunit;
@@ -12,6 +14,9 @@ namespace WelnoVo.Tests
     public class SettingsJobTests : IDisposable
     {
         private readonly string myFilePath = Path.Combine(Path.GetTempPath(), $"WelnoVoSettings_{Guid.NewGuid()}.xml");
+
+        // App keeps its logs under the user's settings folder; here that folder is a new temporary one
+        static SettingsJobTests() => Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"WelnoVoConfig_{Guid.NewGuid()}")).FullName);
 
         public void Dispose() => File.Delete(myFilePath);
 
@@ -43,6 +48,17 @@ namespace WelnoVo.Tests
 
             Assert.Equal(new[] { "1 0 Loading failed.  2024-05-01 09:30", "2 7 Saving failed. Timeout 0001-01-01 00:00" },
                 theLogs.Select(x => $"{x.ErrorLogID} {x.UserID} {x.ErrorMessage} {x.ExceptionMessage} {x.CreateDate:yyyy-MM-dd HH:mm}"));
+        }
+
+        [Fact]
+        public async Task AuditEntriesAddedAtOnceAreAllKeptInTheDaysLog()
+        {
+            Directory.CreateDirectory(App.DIRECTORY_AUDIT_LOGS);
+            var theDescription = $"Deleted {Guid.NewGuid()}";
+
+            await Task.WhenAll(Enumerable.Range(0, 200).Select(x => AuditLogger.Instance.AddEntry(new AuditLogModel { AuditLogID = x.ToString(), Description = theDescription })));
+
+            Assert.Equal(200, AuditLogger.Instance.GetAuditLogs(DateTime.Now).Count(x => x.Description == theDescription));
         }
     }
 }

@@ -11,18 +11,24 @@ namespace WelnoVo.Common.Loggers
         static Lazy<AuditLogger> myLazy = new Lazy<AuditLogger>(() => new AuditLogger());
         public static AuditLogger Instance { get => myLazy.Value; }
 
+        private readonly object myLock = new object();
+
         private AuditLogger() { }
 
         public async Task AddEntry(AuditLogModel theAuditLog)
         {
             await Task.Factory.StartNew(() =>
             {
-                var logs = this.GetAuditLogs(DateTime.Now);
-                logs.Add(theAuditLog);
+                // One entry at a time, so that none is written over
+                lock (myLock)
+                {
+                    var logs = this.GetAuditLogs(DateTime.Now);
+                    logs.Add(theAuditLog);
 
-                var json = JsonConvert.SerializeObject(logs);
-                var field = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
-                Services.FileService.Instance.WriteToFile(field, json, true);
+                    var json = JsonConvert.SerializeObject(logs);
+                    var field = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
+                    Services.FileService.Instance.WriteToFile(field, json, true);
+                }
             }).ConfigureAwait(true);
         }
 
