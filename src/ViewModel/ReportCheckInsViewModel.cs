@@ -834,7 +834,7 @@ namespace WelnoVo.ViewModel
 
         private void ProcessShowInactiveClients()
         {
-
+            SearchClients();
         }
 
         private void SetAgeRangeFilterDefaults()
@@ -929,7 +929,7 @@ namespace WelnoVo.ViewModel
 
             DateTime lastWeek = DateTime.Now.AddDays(-30);
             SelectedFromValue = lastWeek.Month.GetMonthName();
-            SelectedFromYearValue = DateTime.Now.Year.ToString();
+            SelectedFromYearValue = lastWeek.Year.ToString();
 
             //To Date Default
 

@@ -37,7 +37,8 @@ namespace WelnoVo.ViewModel
 
         public void Init()
         {
-            ClientTypes = new ObservableCollection<ClientTypeModel>(App.ClientTypes.Select(x => new ClientTypeModel { ClientTypeID = x.ClientTypeID, Description = x.Description, IsChecked = true }));
+            ClientTypes = new ObservableCollection<ClientTypeModel>(App.ClientTypes.Select(x => new ClientTypeModel { ClientTypeID = x.ClientTypeID, Description = x.Description, IsChecked = true })
+                .Append(new ClientTypeModel { ClientTypeID = 0, Description = "Blank", IsChecked = true }));
             mySelectedClientTypeIDs = ClientTypes.Select(x => x.ClientTypeID).ToList();
             LoadEthnicities();
             WaitSpinner(false);
@@ -93,7 +94,13 @@ namespace WelnoVo.ViewModel
                 return;
             }
 
-            App.ShowView(Views.ADDEDITCLIENT, SelectedItem, x => ProcessFilters());
+            App.ShowView(Views.ADDEDITCLIENT, SelectedItem, x => Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                // The saved client replaces its entry in the clients App holds, which this report lists
+                App.Clients.RemoveAll(y => y.ClientID == x.ClientID);
+                App.Clients.Add(x);
+                ProcessFilters();
+            })));
         }
 
         protected override IBaseReport<ClientModelExtended> GetReport() => ReportFactory.Instance.GetClientsReport();

@@ -44,14 +44,20 @@ namespace WelnoVo.Common.Helpers
 
                 foreach (var BannedRel in this.myBannedClientRels)
                 {
-                    if (BannedRel.ReOrientationDate != null && !BannedRel.ReOrientationDate.Equals(DateTime.MinValue))
+                    var BannedClient = App.Clients.FirstOrDefault(x => x.ClientID == BannedRel.ClientID);
+
+                    if (BannedClient == null)
                     {
                         continue;
                     }
 
-                    var BannedClient = App.Clients.FirstOrDefault(x => x.ClientID == BannedRel.ClientID);
+                    BannedRel.ClientFirstName = BannedClient.FirstName;
+                    BannedRel.ClientMiddleName = BannedClient.MiddleName;
+                    BannedRel.ClientLastName = BannedClient.LastName;
+                    BannedRel.FullClientIdentifier = BannedClient.FullClientIdentifier;
 
-                    if (BannedClient == null)
+                    // the client list holds the clients who are banned now
+                    if (BannedRel.ReOrientationDate != null && !BannedRel.ReOrientationDate.Equals(DateTime.MinValue))
                     {
                         continue;
                     }
@@ -67,11 +73,6 @@ namespace WelnoVo.Common.Helpers
                         this.Clients.Add(client);
                         ++count;
                     }
-
-                    BannedRel.ClientFirstName = client.FirstName;
-                    BannedRel.ClientMiddleName = client.MiddleName;
-                    BannedRel.ClientLastName = client.LastName;
-                    BannedRel.FullClientIdentifier = client.FullClientIdentifier;
 
                     theUpateCountsCallback?.Invoke(count);
                     UpdateClientsCallback?.Invoke(client);
