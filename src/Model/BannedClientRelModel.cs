@@ -114,7 +114,7 @@ namespace WelnoVo.Model {
         [XmlIgnore]
         [PropInfoIgnore]
         [ColumnHeaderIgnore]
-        public string ReasonTruncated => (Reason.Length < 15 ? Reason : Reason.Substring(0, 15)) + (Reason.Length < 15 ? string.Empty : "...");
+        public string ReasonTruncated => ((Reason?.Length ?? 0) < 15 ? Reason : Reason.Substring(0, 15)) + ((Reason?.Length ?? 0) < 15 ? string.Empty : "...");
 
         [PropertyDisplayName("Re-Orientation Date")]
         [SortOrderAdvanced(typeof(BannedClientRelModel), 11)]

@@ -41,7 +41,7 @@ namespace WelnoVo.Model {
 
         public override bool Equals(object obj) {
 
-            return GetHashCode().Equals(obj.GetHashCode());
+            return ReferenceEquals(this, obj);
         }
 
         public bool NonHashEquals(object obj) {

@@ -41,7 +41,7 @@ namespace WelnoVo.Model
         public string Subject { get => mySubject; set { mySubject = value; OnPropertyChanged("Subject"); } }
         
         [XmlIgnore, ColumnHeaderIgnore, PropInfoIgnore, JsonIgnore]
-        public string SubjectTruncated { get { return $"{Subject.Substring(0, (Subject.Length < 25 ? Subject.Length : 24))}{(Subject.Length > 25 ? "..." : string.Empty)}"; } }
+        public string SubjectTruncated { get { return $"{Subject?.Substring(0, (Subject.Length <= 25 ? Subject.Length : 24))}{(Subject?.Length > 25 ? "..." : string.Empty)}"; } }
 
         [SortOrder(4), PropertyDisplayName("Message")]
         [JsonConverter(typeof(CustomJsonDecodeHtmlStringConverter))]
@@ -57,7 +57,7 @@ namespace WelnoVo.Model
         public string SenderName { get => mySenderName; set { mySenderName = value; OnPropertyChanged("SenderName"); } }
 
         [XmlIgnore, ColumnHeaderIgnore, PropInfoIgnore, JsonIgnore, SortOrder(3), ColumnHeaderName("SenderName")]
-        public string SenderNameShort { get => $"{SenderName.Substring(0, (SenderName.Length < 10 ? SenderName.Length : 9))}{(SenderName.Length > 10 ? "..." : "")}"; }
+        public string SenderNameShort { get => $"{SenderName?.Substring(0, (SenderName.Length <= 10 ? SenderName.Length : 9))}{(SenderName?.Length > 10 ? "..." : "")}"; }
 
         [SortOrder(8), PropertyDisplayName("Date Sent")]
         public DateTime SentDate { get => mySentDate; set { mySentDate = value; OnPropertyChanged("SentDate"); OnPropertyChanged("SentDateFormattedShort"); OnPropertyChanged("SentDateFormattedLong"); } }

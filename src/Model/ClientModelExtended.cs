@@ -139,6 +139,7 @@ namespace WelnoVo.Model
             set
             {
                 myCheckInCount = value;
+                OnPropertyChanged("CheckInCount");
                 OnPropertyChanged("IsCheckedIn");
                 OnPropertyChanged("ClientCheckedInImagePath");
                 OnPropertyChanged("ClientCheckedInNumberIndicator");
@@ -447,6 +448,23 @@ namespace WelnoVo.Model
         public ClientModelExtended(ClientModelExtended theClientModel)
             : base(theClientModel)
         {
+            if (theClientModel == null)
+                return;
+
+            // the verbal warning count stays 0: the verbal warnings list counts a client's warnings up from its copy
+            UrgentMessageIndicator = theClientModel.UrgentMessageIndicator;
+            UnreadMessageCount = theClientModel.UnreadMessageCount;
+            IsCheckedIn = theClientModel.IsCheckedIn;
+            CheckInCount = theClientModel.CheckInCount;
+            HasActiveVerbalWarnings = theClientModel.HasActiveVerbalWarnings;
+            IsTrespassed = theClientModel.IsTrespassed;
+            TrespassedStartDate = theClientModel.TrespassedStartDate;
+            TrespassedEndDate = theClientModel.TrespassedEndDate;
+            TrespassedDuration = theClientModel.TrespassedDuration;
+            TrespassedRemaining = theClientModel.TrespassedRemaining;
+            IsBanned = theClientModel.IsBanned;
+            BannedOn = theClientModel.BannedOn;
+            BannedElapsedTime = theClientModel.BannedElapsedTime;
         }
         #endregion
 

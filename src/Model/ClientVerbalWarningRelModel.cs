@@ -66,7 +66,7 @@ namespace WelnoVo.Model
         public string Reason { get => myReason; set { myReason = value; OnPropertyChanged("Reason"); } }
 
         [XmlIgnore, JsonIgnore, PropInfoIgnore, ColumnHeaderIgnore]
-        public string ReasonTruncated { get { return $"{(Reason.Length < 15 ? Reason : Reason.Substring(0, 15))}{(Reason.Length < 15 ? string.Empty : "...")}"; } }
+        public string ReasonTruncated { get { return $"{((Reason?.Length ?? 0) < 15 ? Reason : Reason.Substring(0, 15))}{((Reason?.Length ?? 0) < 15 ? string.Empty : "...")}"; } }
 
         [XmlIgnore, JsonIgnore, PropInfoIgnore, ColumnHeaderIgnore]
         public bool WarningActive { get => CloseDate.HasValue == false || CloseDate.Equals(DateTime.MinValue); }

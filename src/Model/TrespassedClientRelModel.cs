@@ -136,7 +136,7 @@ namespace WelnoVo.Model
         [PropInfoIgnore]
         [ColumnHeaderIgnore]
         public string ReasonTruncated {
-            get => (Reason.Length < 15 ? Reason : Reason.Substring(0, 15)) + (Reason.Length < 15 ? string.Empty : "...");
+            get => ((Reason?.Length ?? 0) < 15 ? Reason : Reason.Substring(0, 15)) + ((Reason?.Length ?? 0) < 15 ? string.Empty : "...");
         }
 
         [PropertyDisplayName("Re-Orientation Date")]

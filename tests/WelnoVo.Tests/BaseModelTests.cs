@@ -18,5 +18,15 @@ namespace WelnoVo.Tests
 
             Assert.False(theCopy.NonHashEquals(theOriginal));
         }
+
+        [Fact]
+        public void AModelEqualsItselfOnly()
+        {
+            var theModel = new VolunteerModel { VolunteerID = 3, FirstName = "Ann" };
+
+            Assert.True(theModel.Equals(theModel));
+            Assert.False(theModel.Equals(new VolunteerModel(theModel)));
+            Assert.False(theModel.Equals(null));
+        }
     }
 }
