@@ -47,6 +47,7 @@ namespace WelnoVo.View
 
             // subscribe to storyboardhelper events
             StoryboardHelper.OnStoryboardCompleted += this.OnUpdateMessageCompleted;
+            this.Closed += (s, e) => StoryboardHelper.OnStoryboardCompleted -= this.OnUpdateMessageCompleted;
 
             // subscribe to view model z-index events
             this.myViewModel.OnSetZIndex += this.OnSetZIndex;

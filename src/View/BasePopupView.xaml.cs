@@ -74,7 +74,7 @@ namespace WelnoVo.View
          myBasePopupViewParams.UserControl.CloseWindowCallBack = myBasePopupViewParams.CloseCallBack;
 
          // Setup common form connections to client form DataContext
-         myBasePopupViewParams.UserControl.CloseWindowCallBack = new Action(CloseWindow);
+         myBasePopupViewParams.UserControl.CloseWindowCallBack += new Action(CloseWindow);
          myBasePopupViewParams.UserControl.EnableOkBtn = new Action<Action<object>>(EnableOkButton);
 
          // Set the form size when the form is resized

@@ -44,6 +44,7 @@ namespace WelnoVo.View
 
          this.myViewModel.OnDisplayUpdateMessage += new RoutedEventHandler(OnDisplayUpdateMessage);
          StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+         this.Closed += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
 
          this.myViewModel.OnSetZIndex += new EventHandler(OnSetZIndex);
       }

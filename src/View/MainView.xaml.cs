@@ -62,6 +62,7 @@ namespace WelnoVo.View
         private void UnregisterEvents()
         {
             App.NetworkStatusChangedEvent -= new EventHandler<NetworkStatusChangedEventArgs>(myMainViewModel.OnNetworkStatusChanged);
+            StoryboardHelper.OnStoryboardCompleted -= new EventHandler(OnUpdateMessageCompleted);
         }
 
         private void OnSetSelectedItem(object theSender, EventArgs theArgs)

@@ -46,6 +46,10 @@ public partial class MainViewNew : Window
       App.NetworkStatusChangedEvent += myMainViewModel.OnNetworkStatusChanged;
       myMainViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
       StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+      Closed += (s, e) => {
+        App.NetworkStatusChangedEvent -= myMainViewModel.OnNetworkStatusChanged;
+        StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
+      };
       myMainViewModel.RegisterPostInitDependencies();
       
     }

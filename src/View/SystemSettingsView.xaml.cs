@@ -36,6 +36,7 @@ namespace WelnoVo.View {
     private void RegisterEvents() {
       myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
       StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+      Closed += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
       myViewModel.OnSetZIndex += OnSetZIndex;
     }
     

@@ -56,7 +56,9 @@ namespace WelnoVo.Common.Controls {
 
         private void RegisterEvents() {
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
-            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            // NOTE: a tab's content is unloaded while another tab is shown
+            Loaded += (s, e) => StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
             myViewModel.OnSetZIndex += OnSetZIndex;
             myViewModel.InsertAllSelectedActivityTypes += InsertAllActivityTypes;
             myViewModel.OnSetSelectedItemIndex += OnSetSelectedItem;
@@ -223,7 +225,7 @@ namespace WelnoVo.Common.Controls {
         }
 
         private void lvActivityTypeEventTypes_DragEnter(object sender, DragEventArgs e) {
-            if (!e.Data.GetDataPresent("ActivityType") || sender == e.Source) {
+            if (e.Data.GetDataPresent("ActivityType") || sender == e.Source) {
                 if (sender as ListView == null) {
                     return;
                 }

@@ -32,7 +32,7 @@ namespace WelnoVo.Common.Controls
 
         public override void RefreshParentWindowSize()
         {
-            SetWindowSize?.BeginInvoke(gridMain.ActualWidth + 100, gridMain.ActualHeight + gridMain.ActualHeight + 50,
+            SetWindowSize?.BeginInvoke(gridMain.ActualWidth + 100, gridMain.ActualHeight + 50,
                 false, WindowState.Normal, null, null);
         }
 

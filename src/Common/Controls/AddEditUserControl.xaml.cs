@@ -37,6 +37,7 @@ namespace WelnoVo.Common.Controls
         {
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         #endregion /Constructor

@@ -31,6 +31,7 @@ namespace WelnoVo.Common.Controls
             this.DataContext = myApplicationErrorLogsViewModel;
 
             StoryboardHelper.OnStoryboardCompleted += this.OnUpdateMessageCompleted;
+            this.Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= this.OnUpdateMessageCompleted;
         }
 
         public override void RefreshParentWindowSize()

@@ -47,7 +47,9 @@ namespace WelnoVo.Common.Controls
         private void RegisterEvents()
         {
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
-            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            // NOTE: a tab's content is unloaded while another tab is shown
+            Loaded += (s, e) => StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
             myViewModel.OnSetZIndex += OnSetZIndex;
         }
 

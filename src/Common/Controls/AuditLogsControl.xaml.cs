@@ -29,6 +29,7 @@ namespace WelnoVo.Common.Controls
             DataContext = myViewModel;
 
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         public override void RefreshParentWindowSize()
@@ -44,12 +45,19 @@ namespace WelnoVo.Common.Controls
 
         private async Task InitViewModel()
         {
-            await Task.Factory.StartNew(() =>
+            try
             {
-                RefreshParentWindowSize();
-            }).ConfigureAwait(false);
+                await Task.Factory.StartNew(() =>
+                {
+                    RefreshParentWindowSize();
+                }).ConfigureAwait(false);
 
-            await myViewModel.InitAsync();
+                await myViewModel.InitAsync();
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, "Error loading the audit logs.", true);
+            }
         }
 
         public void OnDisplayUpdateMessage(object theSender, RoutedEventArgs theArgs)

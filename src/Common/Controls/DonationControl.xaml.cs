@@ -30,6 +30,7 @@ namespace WelnoVo.Common.Controls
             this.DataContext = myViewModel;
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
             myViewModel.InitAsync();
         }
 

@@ -55,6 +55,7 @@ namespace WelnoVo.Common.Controls
         {
             myViewModel.GetSelectedDonations += GetSelectedDonations;
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         #endregion

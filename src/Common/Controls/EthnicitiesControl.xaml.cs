@@ -33,7 +33,9 @@ namespace WelnoVo.Common.Controls
             myViewModel.LoadSelectedItems += OnLoadSelectedItems;
             myViewModel.SelectUnselectAll += OnSelectUnselectAll;       
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
-            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            // NOTE: a tab's content is unloaded while another tab is shown
+            Loaded += (s, e) => StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
             myViewModel.OnSetZIndex += OnSetZIndex;
         }
         public void OnDisplayUpdateMessage(object theSender, RoutedEventArgs theArgs)

@@ -31,6 +31,7 @@ namespace WelnoVo.Common.Controls
             this.DataContext = myViewModel;
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
             myViewModel.OnSetZIndex += OnSetZIndex;
         }
 

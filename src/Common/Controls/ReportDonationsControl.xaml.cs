@@ -70,7 +70,9 @@ namespace WelnoVo.Common.Controls
             RunReport                    += myViewModel.RunReport;
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
             myViewModel.GetSelectedDonations   += GetSelectedEntries;
-            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            // NOTE: a tab's content is unloaded while another tab is shown
+            Loaded += (s, e) => StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         private List<DonorDonationModel> GetSelectedEntries()

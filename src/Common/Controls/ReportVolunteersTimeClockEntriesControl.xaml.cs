@@ -71,7 +71,9 @@ namespace WelnoVo.Common.Controls
             RunReport                    += myViewModel.RunReport;
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
 
-            StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            // NOTE: a tab's content is unloaded while another tab is shown
+            Loaded += (s, e) => StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         protected override List<string> GetShowColumnHeaders()

@@ -68,6 +68,7 @@ public partial class ReportsControl : BaseUserControl
 
         BuildColumnHeadersTrespassed();
 
+        myReportClientsViewModel = new ReportClientsViewModel(null, string.Empty);
         this.DataContext = myReportClientsViewModel;
     }
 

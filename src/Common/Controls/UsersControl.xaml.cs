@@ -141,7 +141,7 @@ namespace WelnoVo.Common.Controls
                 }
                 catch (Exception ex)
                 {
-                    App.LogError(ex, $"Error attempting to set selected donor index {(theSender as int?).GetValueOrDefault()}: {ex.Message}", false);
+                    App.LogError(ex, $"Error attempting to set selected user index {(theSender as Tuple<UserModel, int>)?.Item2}: {ex.Message}", false);
                 }
             }));
         }

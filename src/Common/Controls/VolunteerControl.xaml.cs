@@ -38,6 +38,7 @@ namespace WelnoVo.Common.Controls {
             myViewModel.OnDisplayUpdateMessage += OnDisplayUpdateMessage;
             myViewModel.GetSelectedTimeClockEntries += GetSelectedEntries;
             StoryboardHelper.OnStoryboardCompleted += OnUpdateMessageCompleted;
+            Unloaded += (s, e) => StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         private List<VolunteerTimeClockModel> GetSelectedEntries() {

@@ -59,7 +59,7 @@ namespace WelnoVo.Common.Windows
 
         private void AddButton(string theText, MessageBoxResult theResult, bool theIsDefault)
         {
-            var theButton = new Button { Content = theText, MinWidth = 75, Margin = new Thickness(6, 0, 0, 0), IsDefault = theIsDefault, IsCancel = theResult == MessageBoxResult.Cancel || theResult == MessageBoxResult.No };
+            var theButton = new Button { Content = theText, MinWidth = 75, Margin = new Thickness(6, 0, 0, 0), IsDefault = theIsDefault, IsCancel = theResult != MessageBoxResult.OK && theResult == myResult };
             theButton.Click += (s, e) => { myResult = theResult; Close(); };
             spButtons.Children.Add(theButton);
         }

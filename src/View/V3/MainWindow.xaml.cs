@@ -47,6 +47,7 @@ namespace WelnoVo.View.V3
         private void UnregisterEvents()
         {
             App.NetworkStatusChangedEvent -= _viewModel.OnNetworkStatusChanged;
+            StoryboardHelper.OnStoryboardCompleted -= OnUpdateMessageCompleted;
         }
 
         #region Search Tools
