@@ -122,7 +122,7 @@ namespace WelnoVo.ViewModel
             {
                 StartStopWaitSpinner(true);
 
-                T theSaved = await theSave().ConfigureAwait(false);
+                T theSaved = await theSave();
                 if (!theIsSaved(theSaved))
                 {
                     App.ShowMessageBox("Oops, that's not right.", $"For some reason the {theName} did not save properly.\n\nPlease try that again.\n\nIf the problem persists, check the application error logs and contact tech support.",

@@ -337,7 +337,12 @@ namespace WelnoVo.ViewModel
             await StartSearchAsync(SearchClientText)
                 .ConfigureAwait(false);
 
-            int newSelectedIndex = ClientItems.IndexOf(ClientItems.First(x => x.ClientID == theClientToUpdate.ClientID));
+            // the saved client is not listed when it does not match the search text
+            ClientModelExtended savedClient = ClientItems.FirstOrDefault(x => x.ClientID == theClientToUpdate.ClientID);
+            if (savedClient == null)
+                return;
+
+            int newSelectedIndex = ClientItems.IndexOf(savedClient);
 
             OnSetSelectedItem?.Invoke(new Tuple<ClientModelExtended, int>(theClientToUpdate, newSelectedIndex), new EventArgs());
         }
@@ -590,7 +595,7 @@ namespace WelnoVo.ViewModel
             {
                 //Keep this in the input param so we can call the search from anywhere if needed,
                 //we will just pass the string into the method.
-                theSearchText = (string.IsNullOrEmpty(theSearchText) ? SearchClientText.ToLower() : theSearchText.ToLower()) ?? string.Empty;
+                theSearchText = (string.IsNullOrEmpty(theSearchText) ? SearchClientText?.ToLower() : theSearchText.ToLower()) ?? string.Empty;
 
                 if (string.IsNullOrEmpty(theSearchText.Trim()) || theSearchText.Contains("Search..."))
                     ClientItems = new ObservableCollection<ClientModelExtended>(GetClientsOrdered());

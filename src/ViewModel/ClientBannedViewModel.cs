@@ -386,7 +386,7 @@ namespace WelnoVo.ViewModel
         /// <returns></returns>
         public bool ConfirmCloseWithChanges()
         {
-            if (Equals(myOriginalBannedClient, BannedClient))
+            if (!HasChanges)
             {
                 return true;
             }

@@ -286,7 +286,7 @@ namespace WelnoVo.ViewModel
         /// <returns>TRUE if the window may close; FALSE otherwise.</returns>
         public bool ConfirmCloseWithChanges()
         {
-            if (ClientVerbalWarning.VerbalWarningDate.Equals(DateTime.MinValue) && string.IsNullOrEmpty(ClientVerbalWarning.Reason))
+            if (!HasChanges || (ClientVerbalWarning.VerbalWarningDate.Equals(DateTime.MinValue) && string.IsNullOrEmpty(ClientVerbalWarning.Reason)))
             {
                 return true;
             }

@@ -804,8 +804,18 @@ namespace WelnoVo.ViewModel
         public async void ProcessCmdDeleteClient(ClientModelExtended theClientModel)
         {
             ViewModelIsBusy = true;
-            await DeleteClientAsync(theClientModel);
-            ViewModelIsBusy = false;
+            try
+            {
+                await DeleteClientAsync(theClientModel);
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, $"An error occurred deleting the client: {ex.Message}", true);
+            }
+            finally
+            {
+                ViewModelIsBusy = false;
+            }
         }
 
         private void ProcessCmdAddClient()
@@ -842,21 +852,30 @@ namespace WelnoVo.ViewModel
 
             ViewModelIsBusy = true;
 
-            await App.RefreshClientsAsync().ConfigureAwait(false);
-            
-            await StartSearchAsync(SearchClientText).ConfigureAwait(false);
+            try
+            {
+                await App.RefreshClientsAsync().ConfigureAwait(false);
 
-            await Task.WhenAll(new List<Task>{
-                ViewModelHelperModerator.ViewModelHelperClientMessaging.LoadClientsWithUnreadMessagesAsync(),
-                ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings.LoadClientsWithVerbalWarningsAsync(),
-                ViewModelHelperModerator.ViewModelHelperTrespassedClients.LoadTrespassedClientsAsync(),
-                ViewModelHelperModerator.ViewModelHelperBannedClients.LoadBannedClientsAsync(),
-                ViewModelHelperModerator.ViewModelHelperClientCheckIns.LoadCheckedInClientsAsync()
-            }).ConfigureAwait(false);
+                await StartSearchAsync(SearchClientText).ConfigureAwait(false);
 
-            UpdateProperties();
+                await Task.WhenAll(new List<Task>{
+                    ViewModelHelperModerator.ViewModelHelperClientMessaging.LoadClientsWithUnreadMessagesAsync(),
+                    ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings.LoadClientsWithVerbalWarningsAsync(),
+                    ViewModelHelperModerator.ViewModelHelperTrespassedClients.LoadTrespassedClientsAsync(),
+                    ViewModelHelperModerator.ViewModelHelperBannedClients.LoadBannedClientsAsync(),
+                    ViewModelHelperModerator.ViewModelHelperClientCheckIns.LoadCheckedInClientsAsync()
+                }).ConfigureAwait(false);
 
-            ViewModelIsBusy = false;
+                UpdateProperties();
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, $"An error occurred loading the clients: {ex.Message}", true);
+            }
+            finally
+            {
+                ViewModelIsBusy = false;
+            }
         }
         
         private int GetSelectedSearchClientFamilyCount()
@@ -889,8 +908,27 @@ namespace WelnoVo.ViewModel
 
         private async Task LoadViewModelHelpersAsync()
         {
+            var theClient = SelectedSearchClient;
             StartStopWaitLoadSelectedClientData(true);
-            await ViewModelHelperModerator.LoadViewModelHelpers(SelectedSearchClient, LoadViewModelHelperCallback).ConfigureAwait(false);
+            try
+            {
+                await ViewModelHelperModerator.LoadViewModelHelpers(theClient, LoadViewModelHelperCallback).ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, $"An error occurred loading the selected client: {ex.Message}", true);
+            }
+            finally
+            {
+                StartStopWaitLoadSelectedClientData(false);
+                myIsLoadingViewModelHelpers = false;
+            }
+
+            // a client selected while this one loaded is loaded now
+            if (SelectedSearchClient.ClientID > 0 && SelectedSearchClient.ClientID != theClient.ClientID)
+            {
+                SetSelectedClient();
+            }
         }
 
         private void LoadViewModelHelperCallback()
@@ -1119,7 +1157,15 @@ namespace WelnoVo.ViewModel
 
             await StartSearchAsync(SearchClientText).ConfigureAwait(false);
 
-            var theIndex = ClientSearchItems.IndexOf(ClientSearchItems.First(x => x.ClientID == theClientToUpdate.ClientID));
+            var theSavedClient = ClientSearchItems.FirstOrDefault(x => x.ClientID == theClientToUpdate.ClientID);
+
+            // the saved client is not listed when it does not match the search text
+            if (theSavedClient == null)
+            {
+                return;
+            }
+
+            var theIndex = ClientSearchItems.IndexOf(theSavedClient);
             
             OnSetSelectedItem?.Invoke(theIndex, new EventArgs());
         }

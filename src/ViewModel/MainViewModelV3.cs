@@ -637,8 +637,13 @@ namespace WelnoVo.ViewModel {
 
 		public async void ProcessCmdDeleteClient(ClientModelExtended theClientModel) {
 			ViewModelIsBusy = true;
-			await DeleteClientAsync(theClientModel);
-			ViewModelIsBusy = false;
+			try {
+				await DeleteClientAsync(theClientModel);
+			} catch (Exception ex) {
+				App.LogError(ex, $"An error occurred deleting the client: {ex.Message}", true);
+			} finally {
+				ViewModelIsBusy = false;
+			}
 		}
 
 		private void ProcessCmdAddClient() {
@@ -667,18 +672,23 @@ namespace WelnoVo.ViewModel {
 			}
 
 			ViewModelIsBusy = true;
-			await App.RefreshClientsAsync().ConfigureAwait(false);
-			await Task.WhenAll(new List<Task> {
-				ViewModelHelperModerator.ViewModelHelperClientMessaging
-					.LoadClientsWithUnreadMessagesAsync(),
-				ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings
-					.LoadClientsWithVerbalWarningsAsync(),
-				ViewModelHelperModerator.ViewModelHelperTrespassedClients.LoadTrespassedClientsAsync(),
-				ViewModelHelperModerator.ViewModelHelperBannedClients.LoadBannedClientsAsync(),
-				ViewModelHelperModerator.ViewModelHelperClientCheckIns.LoadCheckedInClientsAsync()
-			}).ConfigureAwait(false);
-			UpdateProperties();
-			ViewModelIsBusy = false;
+			try {
+				await App.RefreshClientsAsync().ConfigureAwait(false);
+				await Task.WhenAll(new List<Task> {
+					ViewModelHelperModerator.ViewModelHelperClientMessaging
+						.LoadClientsWithUnreadMessagesAsync(),
+					ViewModelHelperModerator.ViewModelHelperClientVerbalWarnings
+						.LoadClientsWithVerbalWarningsAsync(),
+					ViewModelHelperModerator.ViewModelHelperTrespassedClients.LoadTrespassedClientsAsync(),
+					ViewModelHelperModerator.ViewModelHelperBannedClients.LoadBannedClientsAsync(),
+					ViewModelHelperModerator.ViewModelHelperClientCheckIns.LoadCheckedInClientsAsync()
+				}).ConfigureAwait(false);
+				UpdateProperties();
+			} catch (Exception ex) {
+				App.LogError(ex, $"An error occurred loading the clients: {ex.Message}", true);
+			} finally {
+				ViewModelIsBusy = false;
+			}
 		}
 
 		private int GetSelectedSearchClientFamilyCount() {
@@ -898,7 +908,13 @@ namespace WelnoVo.ViewModel {
 			}
 
 			await StartSearchAsync(SearchClientText).ConfigureAwait(false);
-			int theTargetItem = ClientSearchItems.IndexOf(ClientSearchItems.First(x => x.ClientID == theClientToUpdate.ClientID));
+			// the saved client is not listed when it does not match the search text, or before any search
+			ClientModelExtended theSavedClient = ClientSearchItems?.FirstOrDefault(x => x.ClientID == theClientToUpdate.ClientID);
+			if (theSavedClient == null) {
+				return;
+			}
+
+			int theTargetItem = ClientSearchItems.IndexOf(theSavedClient);
 			OnSetSelectedItem?.Invoke(theTargetItem,new System.EventArgs());
 		}
 
@@ -946,7 +962,7 @@ namespace WelnoVo.ViewModel {
 			DeleteFromClientCache(theClientToDelete);
 			mySelectedSearchClientIndexCache = myClientSearchItems.IndexOf(myClientSearchItems.FirstOrDefault(x => x.ClientID == clientIDAfter));
 			await App.RefreshClientsAsync().ConfigureAwait(false);
-			SearchClients(string.Empty);
+			SearchClients();
 		}
 
 		private int GetClientIDAfter(ClientModelExtended theClient) {

@@ -155,6 +155,7 @@ namespace WelnoVo.ViewModel.Helpers
             SelectedSearchClient = selectedClient;
 
             Init();
+            SetViewModelHelpersSelectedSearchClient();
         }
 
         #endregion Constructor
@@ -187,7 +188,7 @@ namespace WelnoVo.ViewModel.Helpers
         /// <param name="theClient">The client.</param>
         public async Task LoadViewModelHelpers(ClientModelExtended theClient, Action theCallback)
         {
-            theClient = theClient == null || theClient.ClientID <= 0 ? SelectedSearchClient : theClient;
+            theClient = theClient == null || theClient.ClientID <= 0 ? SelectedSearchClient ?? new ClientModelExtended() : theClient;
 
             myViewModelHelperCount = 0;
             LoadViewModelHelpersCallback = theCallback;
@@ -312,7 +313,7 @@ namespace WelnoVo.ViewModel.Helpers
         /// <param name="theClient">The client.</param>
         public void SetClientIsInactive(ClientModelExtended theClient)
         {
-            ViewModelHelperClientCheckIns.SetClientIsInactiveAsync(theClient);
+            ViewModelHelperClientCheckIns.SetClientIsInactive(theClient);
         }
 
         #endregion Methods
