@@ -340,7 +340,7 @@ namespace WelnoVo.ViewModel
             {
                 ClientItems = new List<BannedClientRelModel>();
                 await myBannedClientsHelper.RefreshAsync(null, null, BannedLoaded).ConfigureAwait(false);
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
         }
         
         private void ProcessCmdFilterItemChecked(string theFilterItemChecked)
@@ -492,14 +492,14 @@ namespace WelnoVo.ViewModel
                 else
                 {
                     var searchText = theSearchText.ToLower().Trim();
-                    theFilteredItems = ClientItems.Where(x => x.FullClientIdentifier.ToLower().Contains(searchText)).ToList();
+                    theFilteredItems = myClientsCache.Where(x => x.FullClientIdentifier.ToLower().Contains(searchText)).ToList();
                 }
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     ClientItems = new List<BannedClientRelModel>(theFilteredItems);
                 });
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
 
             WaitSpinner(false);
         }

@@ -636,7 +636,7 @@ namespace WelnoVo.ViewModel
 
                 await ClientCheckInHelper.Instance.NewRefreshClientsCheckedInAsync(SelectedCheckInFromDate.GetDateWithTimeOfDay(0, 0, 0, 0), SelectedCheckInToDate.GetDateWithTimeOfDay(23, 59, 59, 59), null, null, CheckInsLoadedResult, false, true).ConfigureAwait(false);
                 RefreshClients(theLoadedCallback:CheckInsRefreshedResult);
-            });
+            }).Unwrap();
         }
 
         private void LoadFilterByItems()
@@ -1090,7 +1090,7 @@ namespace WelnoVo.ViewModel
                     ClientItems = new List<ClientCheckedInModel>(theFilteredItems);
                 }));
 
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
 
             WaitSpinner(false);
         }

@@ -34,14 +34,21 @@ namespace WelnoVo.ViewModel
         protected override async Task LoadDataAsync()
         {
             WaitSpinner(true);
-            List<ActivityLogModel> theNotes = await ActivityLogController.Instance.GetNotesByDateRangeAsync(new DateRangeModel
+            try
             {
-                FromDate = (FromDate ?? DateTime.MinValue).GetDateWithTimeOfDay(),
-                ToDate = (ToDate ?? DateTime.Today).GetDateWithTimeOfDay(23, 59, 59, 59)
-            }).ConfigureAwait(false);
+                List<ActivityLogModel> theNotes = await ActivityLogController.Instance.GetNotesByDateRangeAsync(new DateRangeModel
+                {
+                    FromDate = (FromDate ?? DateTime.MinValue).GetDateWithTimeOfDay(),
+                    ToDate = (ToDate ?? DateTime.Today).GetDateWithTimeOfDay(23, 59, 59, 59)
+                }).ConfigureAwait(false);
 
-            myNotesCache = theNotes.Join(App.Clients, x => x.ClientID, y => y.ClientID, (x, y) => new ClientNoteModel(x, y)).ToList();
-            ProcessFilters();
+                myNotesCache = theNotes.Join(App.Clients, x => x.ClientID, y => y.ClientID, (x, y) => new ClientNoteModel(x, y)).ToList();
+                ProcessFilters();
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, $"An error occurred loading the client notes: {ex.Message}", true);
+            }
             WaitSpinner(false);
         }
 

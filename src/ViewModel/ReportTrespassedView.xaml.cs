@@ -126,7 +126,7 @@ namespace WelnoVo.ViewModel
                 ClientItems = new List<TrespassedClientRelModel>();
 
                 await myTrespassedClientsHelper.RefreshAsync(null, null, TrespassedLoaded).ConfigureAwait(false);
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
         }
 
         private void ProcessCmdFilterItemChecked(string theFilterItemChecked)
@@ -289,7 +289,7 @@ namespace WelnoVo.ViewModel
                 else
                 {
                     string lowerSearchText = searchText.ToLower().Trim();
-                    theFilteredItems = ClientItems
+                    theFilteredItems = myClientsCache
                             .Where(x => x.FullClientIdentifier.ToLower().Contains(lowerSearchText))
                                 .ToList();
                 }
@@ -298,7 +298,7 @@ namespace WelnoVo.ViewModel
                 {
                     ClientItems = new List<TrespassedClientRelModel>(theFilteredItems);
                 }));
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
             WaitSpinner(false);
         }
 

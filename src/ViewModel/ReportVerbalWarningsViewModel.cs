@@ -290,7 +290,7 @@ namespace WelnoVo.ViewModel
 
                 RefreshClients(null, VerbalWarningsRefreshedResult);
 
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
         }
 
         #endregion Constructors
@@ -435,14 +435,14 @@ namespace WelnoVo.ViewModel
                 else
                 {
                     var searchText = theSearchText.ToLower().Trim();
-                    theFilteredItems = ClientItems.Where(x => x.FullClientIdentifier.ToLower().Contains(searchText)).ToList();
+                    theFilteredItems = myClientsCache.Where(x => x.FullClientIdentifier.ToLower().Contains(searchText)).ToList();
                 }
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     ClientItems = new List<ClientVerbalWarningRelModel>(theFilteredItems);
                 });
-            }).ConfigureAwait(false);
+            }).Unwrap().ConfigureAwait(false);
             WaitSpinner(false);
         }
         
