@@ -298,7 +298,7 @@ namespace WelnoVo.Common
         public class Formatting
         {
             public const string TIME_hhmm = "hh:mm";
-            public const string DATE_MYSQL_yyyy_MM_dd_hh_mm_ss = "yyyy-MM-dd hh:mm:ss";
+            public const string DATE_MYSQL_yyyy_MM_dd_hh_mm_ss = "yyyy-MM-dd HH:mm:ss";
             public const string DATE_MMMM_dd_yyyy_dddd = "dddd, MMMM dd, yyyy";
             public const string DATE_MMMM_dd_yyyy_ddd_hhmmtt = "dddd, MMMM dd, yyyy hh:mm:tt";
             public const string DATE_MMMM_dd_yyyy_ddd_hhmmss_tt = "dddd, MMMM dd, yyyy hh:mm:ss tt";

@@ -119,5 +119,29 @@ namespace WelnoVo.Tests
 
             Assert.Equal(new[] { 1, 2 }, theFound.Select(x => x.TimeClockID));
         }
+
+        [Fact]
+        public void ClientTypeFilterOnAFreshHelperUsesTheGivenText()
+        {
+            var theParams = new ClientSearchHelperParams { OtherFilterCategory = "Client Type", SearchText = "CLIENT", ClientsToSearch = myClients };
+
+            Assert.Equal(new[] { 7, 12 }, new SearchClientHelper().SearchByOther(theParams).Select(x => x.ClientID));
+        }
+
+        [Fact]
+        public void ClientWithBothOrientationsIsListedOnceWhenBothAreAskedFor()
+        {
+            var theParams = new ClientSearchHelperParams
+            {
+                OrientationFilters = new Dictionary<string, bool> { { "All", false }, { "Standard", true }, { "Covid", true } },
+                ClientsToSearch = new List<ClientModelExtended>
+                {
+                    new ClientModelExtended { ClientID = 7, OrientationCompleted = new DateTime(2023, 1, 5), CovidOrientationDate = new DateTime(2023, 2, 5) },
+                    new ClientModelExtended { ClientID = 12 }
+                }
+            };
+
+            Assert.Equal(7, Assert.Single(new SearchClientHelper().SearchByOrientationCompleted(theParams)).ClientID);
+        }
     }
 }

@@ -1,5 +1,10 @@
 using System;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using WelnoVo.Common;
 using WelnoVo.Common.Services;
 using WelnoVo.Model;
 using Xunit;
@@ -32,6 +37,40 @@ namespace WelnoVo.Tests
         public void CountIsReadFromTheTypeIntAnswer()
         {
             Assert.Equal(3, HTTPHelperService<ActivityLogModel>.Instance.GetIntFrom(Answer("[{\"TypeInt\":3}]")));
+        }
+
+        [Fact]
+        public void UserFlagsAreReadFromTrueAndNullAsWellAsFromOneAndZero()
+        {
+            var theUser = HTTPHelperService<UserModel>.Instance.GetDeserializedObjectList(Answer("[{\"UserID\":3,\"Enabled\":true,\"IsAdmin\":null,\"CanEditClients\":1}]"))[0];
+
+            Assert.Equal((true, false, true), (theUser.Enabled, theUser.IsAdmin, theUser.CanEditClients));
+        }
+
+        [Fact]
+        public void DateFormattedForTheServerKeepsAnAfternoonHour()
+        {
+            Assert.Equal("2024-05-01 15:30:00", new DateTime(2024, 5, 1, 15, 30, 0).ToString(Constants.Formatting.DATE_MYSQL_yyyy_MM_dd_hh_mm_ss));
+        }
+
+        [Fact]
+        public void ImageThatTheServerFindsInHalfASecondIsFound()
+        {
+            var thePort = new TcpListener(IPAddress.Loopback, 0);
+            thePort.Start();
+            var thePrefix = $"http://127.0.0.1:{((IPEndPoint)thePort.LocalEndpoint).Port}/";
+            thePort.Stop();
+            using var theListener = new HttpListener();
+            theListener.Prefixes.Add(thePrefix);
+            theListener.Start();
+            Task.Run(() =>
+            {
+                var theContext = theListener.GetContext();
+                Thread.Sleep(500);
+                theContext.Response.Close();
+            });
+
+            Assert.True(WebClientService.Instance.UrlValid(thePrefix + "images/clients/7.png"));
         }
     }
 }

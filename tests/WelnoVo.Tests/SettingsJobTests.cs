@@ -60,5 +60,15 @@ namespace WelnoVo.Tests
 
             Assert.Equal(200, AuditLogger.Instance.GetAuditLogs(DateTime.Now).Count(x => x.Description == theDescription));
         }
+
+        [Fact]
+        public void ListFileIsReadBackUnderARootOfItsOwn()
+        {
+            XMLService.Instance.WriteDataModelToXmlFile(myFilePath, new List<StateModel> { new StateModel { StateID = 6, Name = "Colorado" } });
+
+            var theStates = XMLService.Instance.ReadDataModelListFromXmlFile<StateModel>(myFilePath, Constants.XML_ROOT_STATES);
+
+            Assert.Equal("Colorado", Assert.Single(theStates).Name);
+        }
     }
 }

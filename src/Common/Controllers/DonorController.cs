@@ -50,7 +50,7 @@ namespace WelnoVo.Common.Controllers {
             return App.DonorHTTPHelperService.GetCollectionFrom(myResponse);
         }
         public async Task<DonorModel> GetDonorByDonorIDAsync(int theDonorID) {
-            string myEndpoint = "{0}/donors/donorID/get/" + System.IO.Path.DirectorySeparatorChar + theDonorID + System.IO.Path.DirectorySeparatorChar;
+            string myEndpoint = "{0}/donors/donorID/get/" + theDonorID + System.IO.Path.DirectorySeparatorChar;
 
             HttpResponseMessage myResponse = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder(myEndpoint)).ConfigureAwait(false);
 

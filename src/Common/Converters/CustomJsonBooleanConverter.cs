@@ -18,7 +18,7 @@ namespace WelnoVo.Common.Converters {
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer) {
-            return reader.Value.ToString() == "1";
+            return reader.Value != null && (reader.Value.ToString() == "1" || reader.Value.ToString().ToLower() == "true");
         }
 
         public override bool CanConvert(Type objectType) {

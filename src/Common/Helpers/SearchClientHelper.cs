@@ -195,6 +195,7 @@ namespace WelnoVo.Common.Helpers
         {
             // Set the vars
             this.mySearchKey = theSearchParams.OtherFilterCategory;
+            this.mySearchText = theSearchParams.SearchText ?? string.Empty;
             this.mySearchBool = theSearchParams.OtherFilterValue;
             this.myClientsToSearch = theSearchParams.ClientsToSearch;
 
@@ -258,7 +259,7 @@ namespace WelnoVo.Common.Helpers
                 theResults.AddRange(theSearchParams.ClientsToSearch.Where(x => x.CovidOrientationCompleted));
             }
 
-            return theResults;
+            return theResults.Distinct().ToList();
         }
 
         public List<ClientModelExtended> SearchByDataRange(ClientSearchHelperParams theSearchParams)

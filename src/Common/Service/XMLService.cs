@@ -4,6 +4,7 @@ namespace WelnoVo.Common.Service
     using System.Collections.Generic;
     using System.Configuration;
     using System.IO;
+    using System.Xml;
     using System.Xml.Serialization;
 
     public class XMLService
@@ -69,9 +70,12 @@ namespace WelnoVo.Common.Service
                     }
 
                     using (StreamReader sw = new StreamReader(theFilePath))
+                    using (XmlReader reader = XmlReader.Create(sw))
                     {
                         XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<T>), GetXMLRootAttribute(theXmlRootName));
-                        dataModelList = (List<T>)xmlSerializer.Deserialize(sw);
+                        // A list written by WriteDataModelToXmlFile keeps the serializer's own root
+                        if (!xmlSerializer.CanDeserialize(reader)) xmlSerializer = new XmlSerializer(typeof(List<T>));
+                        dataModelList = (List<T>)xmlSerializer.Deserialize(reader);
                     }
                 }
                 catch (Exception ex)

@@ -125,13 +125,13 @@ namespace WelnoVo.Common.Services
                     NetworkDisplayName = theNetworkDisplayName;
                     NetworkConnected = theIsConnected;
                     ConnectedToInternet = theIsConnectedToInternet;
-                    OnNetworkStatusChanged?.BeginInvoke(this, new NetworkStatusChangedEventArgs()
+                    OnNetworkStatusChanged?.Invoke(this, new NetworkStatusChangedEventArgs()
                     {
                         NetworkName = NetworkName,
                         NetworkDisplayName = NetworkDisplayName,
                         IsConnected = NetworkConnected,
                         IsConnectedToInternet = ConnectedToInternet,
-                    }, null, null);
+                    });
                     Speed = speed;
 
                     if (!theIsConnected || !theIsConnectedToInternet)
@@ -170,9 +170,10 @@ namespace WelnoVo.Common.Services
             {
                 foreach (NetworkInterface ni in NetworkInterface.GetAllNetworkInterfaces())
                 {
-                    ni.GetIPProperties();
+                    if (ni.OperationalStatus != OperationalStatus.Up || !ni.GetIPProperties().GatewayAddresses.Any()) continue;
                     ni.GetIPv4Statistics();
                     output = string.Format("{0}MBps", Math.Round(ni.Speed / 1000000m / 8, 2));
+                    break;
                 }
             }
             catch (Exception ex)
@@ -188,17 +189,18 @@ namespace WelnoVo.Common.Services
         {
             string output = string.Empty;
             // download excess amount of data from web, and get ticks it took to download it.
+            var theFilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "speedtest.txt");
             double tickCount = Environment.TickCount;
-            wc.DownloadFile(URL, @"C:\speedtest.txt");
-            var doneInTicks = Math.Floor(Environment.TickCount - tickCount) / 1000.0d;
+            wc.DownloadFile(URL, theFilePath);
+            var doneInTicks = Math.Max(Math.Floor(Environment.TickCount - tickCount), 1) / 1000.0d;
             Math.Round(doneInTicks, 0);
-            var kbps = Math.Round(1000024.0 / doneInTicks, 2);
+            var kbps = Math.Round(1000024.0 / 1024 / doneInTicks, 2);
             output = $"Download rate: {kbps} kb/sec";
 
             // delete the file from the computer
             try
             {
-                System.IO.File.Delete(@"C:\speedtest.txt");
+                System.IO.File.Delete(theFilePath);
             }
             catch (Exception ex)
             {

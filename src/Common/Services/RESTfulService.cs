@@ -20,9 +20,11 @@ namespace WelnoVo.Common.Services
         {
         }
 
-        private HttpClient GetNewHttpClient()
+        private readonly HttpClient myHttpClient = new HttpClient { Timeout = new TimeSpan(0, 0, 30), DefaultRequestHeaders = { { "Accept", "application/json" } } };
+
+        private HttpClient GetHttpClient()
         {
-            return new HttpClient { Timeout = new TimeSpan(0, 0, 30), DefaultRequestHeaders = { { "Accept", "application/json" } } };
+            return myHttpClient;
         }
 
         /// <summary>
@@ -39,7 +41,7 @@ namespace WelnoVo.Common.Services
             {
                 while (tries < 10)
                 {
-                    response = await GetNewHttpClient().GetAsync(theUri.Uri);
+                    response = await GetHttpClient().GetAsync(theUri.Uri);
 
                     if (response != null && response.IsSuccessStatusCode)
                     {
@@ -72,7 +74,7 @@ namespace WelnoVo.Common.Services
             {
                 while (tries < 10)
                 {
-                    response = await GetNewHttpClient().PostAsync(theUri.Uri, theContent).ConfigureAwait(false);
+                    response = await GetHttpClient().PostAsync(theUri.Uri, theContent).ConfigureAwait(false);
 
                     if (response != null && response.IsSuccessStatusCode)
                     {
@@ -105,7 +107,7 @@ namespace WelnoVo.Common.Services
             {
                 while (tries < 10)
                 {
-                    response = await GetNewHttpClient().PutAsync(theUri.Uri, theContent).ConfigureAwait(false);
+                    response = await GetHttpClient().PutAsync(theUri.Uri, theContent).ConfigureAwait(false);
 
                     if (response != null && response.IsSuccessStatusCode)
                     {
@@ -137,7 +139,7 @@ namespace WelnoVo.Common.Services
             {
                 while (tries < 10)
                 {
-                    response = await GetNewHttpClient().DeleteAsync(theUri.Uri).ConfigureAwait(false);
+                    response = await GetHttpClient().DeleteAsync(theUri.Uri).ConfigureAwait(false);
 
                     if (response != null && response.IsSuccessStatusCode)
                     {

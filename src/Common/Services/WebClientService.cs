@@ -126,7 +126,7 @@ namespace WelnoVo.Common.Services
         public bool UrlValid(string theUrl)
         {
             var request = WebRequest.Create(theUrl) as HttpWebRequest;
-            request.Timeout = 250;
+            request.Timeout = 30000;
             request.Method = "HEAD";
 
             try

@@ -3,6 +3,7 @@ using WelnoVo.Model;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -119,7 +120,8 @@ namespace WelnoVo.Common.Utilities
         {
             var currentVersion = App.VersionNumber.Split('.');
             if (currentVersion.Length == 0) return false;
-            var systemVersion = theSystemModel.SystemVersion.Split('.');
+            // Missing version parts read as 0
+            var systemVersion = theSystemModel.SystemVersion.Split('.').Concat(new[] { "0", "0", "0" }).ToArray();
             if (systemVersion.Length == 0) return true;
             return SystemIsUpToDate(currentVersion, systemVersion);
         }
@@ -142,8 +144,8 @@ namespace WelnoVo.Common.Utilities
                 !int.TryParse(theSysVersion[3], out var build))
                 return false;
 
-            var locMajor = locVerLHS + locVerRHS;
-            var major = majorLHS + majorRHS;
+            var locMajor = new Version(locVerLHS, locVerRHS);
+            var major = new Version(majorLHS, majorRHS);
 
             if (locMajor > major) return true;
             if (locMajor < major) return false;
