@@ -358,6 +358,7 @@ namespace WelnoVo.ViewModel
             }
             catch (Exception exc)
             {
+                theRel.IsDefault = !theIsDefault;
                 App.LogError(exc, "Error updating the default category.");
             }
         }

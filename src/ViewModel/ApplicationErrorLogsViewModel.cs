@@ -28,6 +28,7 @@ namespace WelnoVo.ViewModel
     public class ApplicationErrorLogsViewModel : BaseViewModel
     {
         private bool myIsLoadingLogs = false;
+        private bool myIsReloadAsked = false;
         private ObservableCollection<ErrorLogModel> myAppErrorLogs;
         private ErrorLogModel mySelectedAppErrorLog;
         private int mySelectedAppErrorLogIndex;
@@ -182,6 +183,8 @@ namespace WelnoVo.ViewModel
         {
             if (myIsLoadingLogs)
             {
+                // Load again once the running load ends
+                myIsReloadAsked = true;
                 return;
             }
 
@@ -212,6 +215,12 @@ namespace WelnoVo.ViewModel
             {
                 myIsLoadingLogs = false;
                 StartStopWaitSpinner(false);
+
+                if (myIsReloadAsked)
+                {
+                    myIsReloadAsked = false;
+                    LoadApplicationErrorLogs();
+                }
             }
         }
 

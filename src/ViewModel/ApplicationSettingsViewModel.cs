@@ -398,7 +398,7 @@ namespace WelnoVo.ViewModel
             //Start Wait Cursor
             StartStopWaitSpinner(true);
 
-            await Task.Factory.StartNew(() =>
+            Task saveTask = Task.Factory.StartNew(() =>
             {
                 //Sleeps thread for a second and a half, mainly so the wait cursor has a chance to display
                 Thread.Sleep(1500);
@@ -426,12 +426,23 @@ namespace WelnoVo.ViewModel
                 XMLService.Instance.WriteDataModelToXmlFile<ConfigModel>(App.FILE_PATH_APP_CONFIG, App.AppConfig);
                 App.AddAuditEntry("App Config Changes Made.", oldAppConfig.ToString(), App.AppConfig.ToString());
 
-            }).ConfigureAwait(false);
+            });
 
-            DisplayUpdateMessage("Changes saved!");
+            try
+            {
+                await saveTask.ConfigureAwait(false);
 
-            //Stop Wait Cursor
-            StartStopWaitSpinner(false);
+                DisplayUpdateMessage("Changes saved!");
+            }
+            catch (Exception ex)
+            {
+                App.LogError(ex, "Error saving application settings.", true);
+            }
+            finally
+            {
+                //Stop Wait Cursor
+                StartStopWaitSpinner(false);
+            }
         }
 
         /// <summary>
@@ -462,7 +473,7 @@ namespace WelnoVo.ViewModel
                 bldErrorFields.AppendLine("Default State ('" + DefaultState + "' is not a valid state.)");
 
             // Check Senior Citizen Age
-            if (string.IsNullOrEmpty(SeniorCitizenAge) || !SeniorCitizenAge.IsNumericOnly())
+            if (string.IsNullOrEmpty(SeniorCitizenAge) || !SeniorCitizenAge.IsNumericOnly() || !int.TryParse(SeniorCitizenAge, out _))
                 bldErrorFields.AppendLine("Senior Citizen Age (Must be numeric only)");
 
             if (!string.IsNullOrEmpty(bldErrorFields.ToString()))

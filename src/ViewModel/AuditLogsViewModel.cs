@@ -156,6 +156,12 @@ namespace WelnoVo.ViewModel
                     ToDate = theDate.GetDateWithTimeOfDay(23, 59, 59, 999)
                 }).ConfigureAwait(false);
 
+                // A later load for another day has taken over
+                if (theDate != SelectedDate)
+                {
+                    return;
+                }
+
                 // An entry the server holds may also be in this computer's log
                 theLogs.AddRange(theServerLogs.Where(x => theLogs.All(y => y.AuditLogID != x.AuditLogID)));
                 myAuditLogsCache = theLogs.OrderByDescending(x => x.CreateDate).ToList();
@@ -163,7 +169,7 @@ namespace WelnoVo.ViewModel
             }
             catch (Exception ex)
             {
-                App.LogError(ex, "Error loading the audit logs.");
+                App.LogError(ex, "Error loading the audit logs.", true);
             }
             finally
             {

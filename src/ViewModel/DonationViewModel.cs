@@ -373,6 +373,12 @@ namespace WelnoVo.ViewModel
             }
 
             SelectedDonationType = App.DonationTypes.First(x => x.DonationTypeID == myOriginalDonation.DonationTypeID).FullDescriptionWithID;
+
+            if (myOriginalDonation.DonationID > 0)
+            {
+                Description = myOriginalDonation.Description;
+                SubDescription = myOriginalDonation.SubDescription;
+            }
         }
 
         private void SetOriginalDonationData()

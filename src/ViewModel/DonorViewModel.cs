@@ -368,8 +368,8 @@ namespace WelnoVo.ViewModel
         {
             SetDonorLoadingSpinner(true);
 
-            await Application.Current.Dispatcher.BeginInvoke(
-                new Action(async delegate
+            await Application.Current.Dispatcher.InvokeAsync(
+                new Func<Task>(async delegate
                 {
                     if (Donations != null && Donations.Any())
                     {
@@ -388,28 +388,29 @@ namespace WelnoVo.ViewModel
 
                     // Load up the donation Types list
                     await LoadDonationTypes(SetInitialDonationsAndTypes);
-                }));
+                })).Task.Unwrap();
         }
 
         private async Task LoadDonationTypes(Action theCallback)
         {
-            await Application.Current.Dispatcher.BeginInvoke(
-                new Action(async delegate
+            await Application.Current.Dispatcher.InvokeAsync(
+                new Func<Task>(async delegate
                 {
                     // First donation type is always "All"
-                    DonationTypes = new List<string>();
+                    List<string> donationTypes = new List<string>();
 
                     myDonationTypeCache = await SystemDataController.Instance.GetAllDonationTypesAsync();
 
-                    DonationTypes.Add($"{"All"} ({myDonationsCache.Count})");
+                    donationTypes.Add($"{"All"} ({myDonationsCache.Count})");
                     foreach (DonationTypeModel donationType in myDonationTypeCache)
                     {
-                        DonationTypes.Add(GetDonationTypeDescriptionWithCount(donationType));
+                        donationTypes.Add(GetDonationTypeDescriptionWithCount(donationType));
                     }
 
+                    DonationTypes = donationTypes;
                     theCallback.Invoke();
                     SetDonorLoadingSpinner(false);
-                }));
+                })).Task.Unwrap();
         }
 
         private void SetDonorLoadingSpinner(bool theIsVisible)
@@ -478,7 +479,7 @@ namespace WelnoVo.ViewModel
         {
             return GetFilteredDonations(theSelectedDonationType)
                 .OrderByDescending(x => x.DonationDate)
-                .OrderByDescending(x => x.DonationTypeID)
+                .ThenByDescending(x => x.DonationTypeID)
                 .ToList();
         }
 

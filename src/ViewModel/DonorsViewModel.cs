@@ -401,7 +401,13 @@ namespace WelnoVo.ViewModel {
                     myDonationsCache = new List<DonationModel>();
                 }
                 else {
-                    myDonationsCache = await DonorController.Instance.GetDonationsAsync(SelectedDonor.DonorID).ConfigureAwait(false);
+                    int tempDonorID = SelectedDonor.DonorID;
+                    List<DonationModel> tempDonations = await DonorController.Instance.GetDonationsAsync(tempDonorID).ConfigureAwait(false);
+
+                    // A later load for another donor has taken over
+                    if (SelectedDonor?.DonorID != tempDonorID) { return; }
+
+                    myDonationsCache = tempDonations;
                 }
 
                 Donations = new ObservableCollection<DonationModel>(myDonationsCache.OrderByDescending(x => x.DonationDate).ThenByDescending(x => x.DonationID));
@@ -782,7 +788,7 @@ namespace WelnoVo.ViewModel {
         /// </summary>
         /// <returns></returns>
         private async Task StartDonationSearchAsync(string theSearchText) {
-            SetDonorLoadingSpinner(true);
+            SetDonationsLoadingSpinner(true);
 
             await Task.Factory.StartNew(() => {
                 theSearchText = string.IsNullOrEmpty(theSearchText) ? SearchDonationsText : theSearchText;
@@ -800,7 +806,7 @@ namespace WelnoVo.ViewModel {
                 });
             }).ConfigureAwait(false);
 
-            SetDonorLoadingSpinner(false);
+            SetDonationsLoadingSpinner(false);
         }
 
         /// <summary>
@@ -816,14 +822,22 @@ namespace WelnoVo.ViewModel {
         /// </summary>
         /// <returns></returns>
         private async Task StartSearchAsync() {
-            await Task.Factory.StartNew(() => {
+            string tempSearchText = SearchText;
 
-                if (string.IsNullOrEmpty(SearchText?.Trim())) {
-                    Donors = new ObservableCollection<DonorModel>(GetDonorsFromCache());
+            await Task.Factory.StartNew(() => {
+                List<DonorModel> tempDonors;
+
+                if (string.IsNullOrEmpty(tempSearchText?.Trim())) {
+                    tempDonors = GetDonorsFromCache();
                 }
                 else {
-                    Donors = new ObservableCollection<DonorModel>(GetDonorsFromCache().Where(x => x.FullIdentifierReverse.ToLower().Contains(SearchText.ToLower())).ToList());
+                    tempDonors = GetDonorsFromCache().Where(x => x.FullIdentifierReverse.ToLower().Contains(tempSearchText.ToLower())).ToList();
                 } 
+
+                // A later search has taken over
+                if (tempSearchText != SearchText) { return; }
+
+                Donors = new ObservableCollection<DonorModel>(tempDonors);
 
                 Application.Current.Dispatcher.Invoke(() => {
                     if (Donors.Any()) { OnSetSelectedItem?.Invoke(Tuple.Create(Donors.First(), 0), new EventArgs()); }

@@ -347,7 +347,16 @@ namespace WelnoVo.ViewModel
             if (SelectedVolunteer == null || SelectedVolunteer.VolunteerID <= 0)
                 myTimeClockEntriesCache = new List<VolunteerTimeClockModel>();
             else
-                myTimeClockEntriesCache = await VolunteerController.Instance.GetTimeClockEntriesAsync(theVolunteerID: SelectedVolunteer.VolunteerID).ConfigureAwait(false);
+            {
+                int volunteerID = SelectedVolunteer.VolunteerID;
+                List<VolunteerTimeClockModel> entries = await VolunteerController.Instance.GetTimeClockEntriesAsync(theVolunteerID: volunteerID).ConfigureAwait(false);
+
+                // A later load for another volunteer has taken over
+                if (SelectedVolunteer?.VolunteerID != volunteerID)
+                    return;
+
+                myTimeClockEntriesCache = entries;
+            }
 
             TimeClockEntries = new ObservableCollection<VolunteerTimeClockModel>(myTimeClockEntriesCache.OrderByDescending(x => x.TimeIn).ThenByDescending(x => x.TimeClockID).ToList());
         }
@@ -725,14 +734,22 @@ namespace WelnoVo.ViewModel
 
         async Task StartSearchAsync()
         {
+            string searchText = SearchText;
             await Task.Factory.StartNew(() =>
             {
-                if (string.IsNullOrEmpty(SearchText?.Trim()))
-                    Volunteers = new ObservableCollection<VolunteerModel>(GetVolunteersFromCache());
+                List<VolunteerModel> volunteers;
+                if (string.IsNullOrEmpty(searchText?.Trim()))
+                    volunteers = GetVolunteersFromCache();
                 else
                 {
-                    Volunteers = new ObservableCollection<VolunteerModel>(GetVolunteersFromCache().Where(x => x.FullVolunteerIdentifier.ToLower().Contains(SearchText.ToLower())).ToList());
+                    volunteers = GetVolunteersFromCache().Where(x => x.FullVolunteerIdentifier.ToLower().Contains(searchText.ToLower())).ToList();
                 }
+
+                // A later search has taken over
+                if (searchText != SearchText)
+                    return;
+
+                Volunteers = new ObservableCollection<VolunteerModel>(volunteers);
 
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 { if (Volunteers.Any()) OnSetSelectedItem?.Invoke(Tuple.Create(Volunteers.First(), 0), new EventArgs()); }));
