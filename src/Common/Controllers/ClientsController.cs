@@ -253,7 +253,7 @@ namespace WelnoVo.Common.Controllers
                 }
                 catch (Exception ex)
                 {
-                    App.LogError(ex, "Error importing clients.");
+                    App.LogError(ex, "Error importing clients.", true);
                 }
 
                 theImportedCallback?.Invoke(theImportedClients);

@@ -85,7 +85,7 @@ namespace WelnoVo.Common.Helpers
         {
             if (theFromDate == null || theToDate == null)
             {
-                return this.myBannedClientRels?.ToList() ?? new List<BannedClientRelModel>();
+                return this.myBannedClientRels?.Where(x => theIsCurrentlyBanned == null || x.IsBanned == theIsCurrentlyBanned).ToList() ?? new List<BannedClientRelModel>();
             }
 
             var bannedClients = this.myBannedClientRels.Where(x => x.BannedDate.IsWithinDateRange(theFromDate, theToDate)).ToList();

@@ -296,7 +296,8 @@ namespace WelnoVo.Common.Helpers
         private List<ClientModelExtended> SearchByClientID()
         {
             int ClientID;
-            int.TryParse(mySearchText, out ClientID);
+            if (!int.TryParse(mySearchText, out ClientID))
+                return new List<ClientModelExtended>();
             return myClientsToSearch.Where(x => x.ClientID == ClientID || x.ClientID.ToString().Contains(ClientID.ToString())).ToList();
         }
         private List<ClientModelExtended> SearchByFullName()

@@ -80,7 +80,8 @@ namespace WelnoVo.Common.Helpers
         #region Search Categories
         private List<VolunteerModel> SearchByVolunteerID()
         {
-            int.TryParse(mySearchText, out int VolunteerID);
+            if (!int.TryParse(mySearchText, out int VolunteerID))
+                return new List<VolunteerModel>();
             return myItemsToSearch
                 .Where(x =>
                 (x.VolunteerID == VolunteerID) ||
