@@ -21,23 +21,23 @@ namespace WelnoVo.Common.Controllers {
         }
 
         public async Task<List<ActivityLogModel>> GetActivityLogsByClientIDAsync(int theClientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/activitylogs/list/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_ACTIVITY_LOGS_REST}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
         public async Task<int> GetClientCheckInCount(int clientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/count/get/"}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_CLIENT_CHECK_INS_COUNT_REST}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
         }
 
         public async Task<int> GetClientCheckInCountLessThanXDays(int clientID, int dayCount) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/lessThanXDays/count/get/"}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}{dayCount}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_CLIENT_CHECK_INS_COUNT_LESS_X_DAYS_REST}{Path.DirectorySeparatorChar}{clientID}{Path.DirectorySeparatorChar}{dayCount}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return  App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
         }
 
         public async Task<List<ActivityLogModel>> GetClientCheckInsByDateRange(int theClientID, IDateRangeModel theDateRangeModel) {
             HttpContent _HttpContent = App.HTTPHelperService.GetHttpContent(theDateRangeModel);
-            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder($@"{"{0}/clientCheckIns/byDates/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}"), _HttpContent).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.PostAsync(UriFormatter.GetUriBuilder($@"{Constants.Uri.GET_CLIENT_CHECK_INS_BYDATES_REST}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}"), _HttpContent).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
@@ -48,17 +48,17 @@ namespace WelnoVo.Common.Controllers {
         }
 
         public async Task<List<ActivityLogModel>> GetCheckInsByClientIDAsync(int theClientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/all/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_CLIENT_CHECK_INS_REST}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
         public async Task<int> GetClientCheckInCountAsync(int theClientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientCheckIns/count/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_CLIENT_CHECK_INS_COUNT_REST}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetIntFrom(_Response);
         }
 
         public async Task<List<ActivityLogModel>> GetClientNotes(int theClientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/clientNotes/get/"}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.GET_CLIENT_NOTES_REST}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
@@ -69,7 +69,7 @@ namespace WelnoVo.Common.Controllers {
         }
 
         public async Task<List<ActivityLogModel>> DeleteActivityLog(int theActivityLogID, int theClientID) {
-            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{"{0}/activityLog/delete/"}{Path.DirectorySeparatorChar}{theActivityLogID}{Path.DirectorySeparatorChar}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
+            HttpResponseMessage _Response = await App.RESTfulService.GetAsync(UriFormatter.GetUriBuilder($"{Constants.Uri.DELETE_ACTIVITY_LOG_REST}{Path.DirectorySeparatorChar}{theActivityLogID}{Path.DirectorySeparatorChar}{Path.DirectorySeparatorChar}{theClientID}{Path.DirectorySeparatorChar}")).ConfigureAwait(false);
             return App.ActivityLogHTTPHelperService.GetCollectionFrom(_Response);
         }
 
