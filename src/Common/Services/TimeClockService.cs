@@ -53,7 +53,7 @@ namespace WelnoVo.Common.Services
         private List<string> GetYears()
         {
             List<string> output = new List<string>();
-            int customStartYear = int.Parse("2018");
+            int customStartYear = int.Parse(Constants.Calendar.YEAR_2018);
             int thisYear = DateTime.Now.Year;
 
             for (int i = customStartYear; i <= thisYear; i++)
