@@ -26,8 +26,8 @@ namespace WelnoVo.Common.Loggers
                     logs.Add(theAuditLog);
 
                     var json = JsonConvert.SerializeObject(logs);
-                    var field = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
-                    Services.FileService.Instance.WriteToFile(field, json, true);
+                    var filePath = string.Format(App.FILE_PATH_AUDIT_LOG, DateTime.Now.ToString("MMMM_dd_yyyy_dddd"));
+                    Services.FileService.Instance.WriteToFile(filePath, json, true);
                 }
             }).ConfigureAwait(true);
         }
@@ -37,8 +37,8 @@ namespace WelnoVo.Common.Loggers
         /// </summary>
         public List<AuditLogModel> GetAuditLogs(DateTime theDate)
         {
-            var field = string.Format(App.FILE_PATH_AUDIT_LOG, theDate.ToString("MMMM_dd_yyyy_dddd"));
-            var contents = System.IO.File.Exists(field) ? Services.FileService.Instance.ReadFromFile(field) : string.Empty;
+            var filePath = string.Format(App.FILE_PATH_AUDIT_LOG, theDate.ToString("MMMM_dd_yyyy_dddd"));
+            var contents = System.IO.File.Exists(filePath) ? Services.FileService.Instance.ReadFromFile(filePath) : string.Empty;
             return JsonConvert.DeserializeObject<List<AuditLogModel>>(contents) ?? new List<AuditLogModel>();
         }
     }
