@@ -226,7 +226,7 @@ namespace WelnoVo.Common.Controllers
                     {
                         Uri = new Uri(App.ClientImageSourceURLBase + x.ImageSource),
                         FileName = theFileName,
-                        FilePaths = Path.Combine(App.DIRECTORY_DEFAULT_IMAGES_DOWNLOAD, theFileName)
+                        FilePath = Path.Combine(App.DIRECTORY_DEFAULT_IMAGES_DOWNLOAD, theFileName)
                     };
                 }).ToList();
 

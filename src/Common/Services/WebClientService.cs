@@ -91,14 +91,14 @@ namespace WelnoVo.Common.Services
                                 continue;
                             }
 
-                            wc.DownloadFile(fileParams.Uri, fileParams.FilePaths);
+                            wc.DownloadFile(fileParams.Uri, fileParams.FilePath);
                             result.ResultStatus = Enums.ResultStatus.SUCCESS;
                         }
                         catch (Exception ex)
                         {
                             result.ResultStatus = Enums.ResultStatus.ERROR;
                             result.Error = "ERROR:" + fileParams.FileName + " did not download.";
-                            App.LogError(ex, "ERROR:'" + ex.InnerException?.Message + "'. Uri:" + fileParams.Uri.AbsoluteUri + ". ImagePath:" + fileParams.FilePaths);
+                            App.LogError(ex, "ERROR:'" + ex.InnerException?.Message + "'. Uri:" + fileParams.Uri.AbsoluteUri + ". ImagePath:" + fileParams.FilePath);
                         }
 
                         output.Add(result);
