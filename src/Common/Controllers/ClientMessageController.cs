@@ -79,8 +79,8 @@ namespace WelnoVo.Common.Controllers
         {
             var key = $"{theClientID}";
 
-            var MCMModel = _cacheMessages.GetValue<List<ClientMessageModel>>(key);
-            var clientMessages = (MCMModel ?? new List<ClientMessageModel>());
+            var cachedMessages = _cacheMessages.GetValue<List<ClientMessageModel>>(key);
+            var clientMessages = (cachedMessages ?? new List<ClientMessageModel>());
             if (clientMessages.Any())
             {
                 return clientMessages;
