@@ -56,11 +56,11 @@ namespace WelnoVo.Common.Helpers
                 foreach (ClientVerbalWarningRelModel verbalWarning in myVerbalWarnings)
 
                 {
-                    var clientWithMessage = App.Clients.FirstOrDefault(x => x.ClientID == verbalWarning.ClientID);
+                    var clientWithWarning = App.Clients.FirstOrDefault(x => x.ClientID == verbalWarning.ClientID);
 
-                    if (clientWithMessage != null)
+                    if (clientWithWarning != null)
                     {
-                        var addedClient = Clients.FirstOrDefault(x => x.ClientID == clientWithMessage.ClientID);
+                        var addedClient = Clients.FirstOrDefault(x => x.ClientID == clientWithWarning.ClientID);
 
                         if (addedClient != null)
                         {
@@ -68,7 +68,7 @@ namespace WelnoVo.Common.Helpers
                         }
                         else
                         {
-                            addedClient = new ClientModelExtended(clientWithMessage);
+                            addedClient = new ClientModelExtended(clientWithWarning);
                             addedClient.VerbalWarningCount = addedClient.VerbalWarningCount + 1;
                             this.Clients.Add(addedClient);
                             incidentUpdatedCount++;
