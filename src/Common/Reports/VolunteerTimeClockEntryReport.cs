@@ -35,8 +35,7 @@ namespace WelnoVo.Common.Reports
                 }
                 else
                 {
-                    TimeClockEntryReportColumnHeader r = (TimeClockEntryReportColumnHeader)att;
-                    displayName = r.DisplayName;
+                    displayName = ((TimeClockEntryReportColumnHeader)att).DisplayName;
                 }
                 if (myShowColumns.Any(x => string.Equals(x, displayName, StringComparison.InvariantCultureIgnoreCase)))
                 {
@@ -86,7 +85,7 @@ namespace WelnoVo.Common.Reports
             string totals = "Total volunteers' Days | Hours Worked: " + this.GetVolunteerDaysHoursWorkedFormatted(theTimeClockEntries);
 
             int colIndex = 1;
-            PopulateCell(theSheetData, theRowIndex, string.Format("{0}{1}", GetAlphaFromInt(colIndex), theRowIndex), totals != null ? totals.ToString() : string.Empty, theStyleIndex);
+            PopulateCell(theSheetData, theRowIndex, string.Format("{0}{1}", GetAlphaFromInt(colIndex), theRowIndex), totals, theStyleIndex);
         }
 
         public string GetVolunteerDaysHoursWorkedFormatted(List<VolunteerTimeClockModel> theTimeClockEntries)
