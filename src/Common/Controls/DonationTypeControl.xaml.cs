@@ -79,11 +79,11 @@ namespace WelnoVo.Common.Controls
 
         private void OnSetZIndex(object theSender, EventArgs theArgs)
         {
-            if (int.TryParse(theSender?.ToString(), out var userID))
+            if (int.TryParse(theSender?.ToString(), out var zIndex))
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    Panel.SetZIndex(waitSpinner, userID);
+                    Panel.SetZIndex(waitSpinner, zIndex);
                 });
 
             }
