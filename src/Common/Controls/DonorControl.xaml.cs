@@ -77,9 +77,9 @@ namespace WelnoVo.Common.Controls
         public override void RefreshParentWindowSize()
         {
             double height = 0;
-            foreach (FrameworkElement element1 in this.gridMain.Children)
+            foreach (FrameworkElement element in this.gridMain.Children)
             {
-                height += element1.ActualHeight;
+                height += element.ActualHeight;
             }
             SetWindowSize?.BeginInvoke(this.gridMain.ActualWidth + 300, height + 300, false, WindowState.Normal, null, null);
         }
