@@ -11,15 +11,15 @@ namespace WelnoVo.Common.Controls
     /// </summary>
     public partial class ClientVerbalWarningControl : BaseUserControl
     {
-        private ClientVerbalWarningViewModel myClientMessageViewModel;
+        private ClientVerbalWarningViewModel myClientVerbalWarningViewModel;
         public ClientVerbalWarningControl(ClientVerbalWarningRelModel theClientVerbalWarning, ClientModelExtended theClient)
             : base(string.Empty)
         {
             InitializeComponent();
 
-            myClientMessageViewModel = new ClientVerbalWarningViewModel(theClientVerbalWarning, theClient, null, string.Empty);
+            myClientVerbalWarningViewModel = new ClientVerbalWarningViewModel(theClientVerbalWarning, theClient, null, string.Empty);
 
-            this.DataContext = myClientMessageViewModel;
+            this.DataContext = myClientVerbalWarningViewModel;
         }
 
         public override void RefreshParentWindowSize()
@@ -44,7 +44,7 @@ namespace WelnoVo.Common.Controls
             theArgs.Handled = true;
 
             // Refresh the client from the UI
-            myClientMessageViewModel.SaveAsync(() =>
+            myClientVerbalWarningViewModel.SaveAsync(() =>
             {
                 this.OnClose(true, theArgs);
             });
@@ -56,12 +56,12 @@ namespace WelnoVo.Common.Controls
 
             // Want to check if we the saved setting to be true, this means we already saved it
             // Else if the result status is not the default one
-            if (((theSender as bool?).GetValueOrDefault() == true && (theSender as bool?).HasValue) || myClientMessageViewModel.Result.Status != default(Enums.ResultStatus))
+            if (((theSender as bool?).GetValueOrDefault() == true && (theSender as bool?).HasValue) || myClientVerbalWarningViewModel.Result.Status != default(Enums.ResultStatus))
             {
-                this.SaveCallBack?.Invoke(this.myClientMessageViewModel.Result, new EventArgs());
+                this.SaveCallBack?.Invoke(this.myClientVerbalWarningViewModel.Result, new EventArgs());
             }
             // Else confirm they want to close without saving any data
-            else if(!myClientMessageViewModel.ConfirmCloseWithChanges())
+            else if(!myClientVerbalWarningViewModel.ConfirmCloseWithChanges())
             {
                 return;
             }
