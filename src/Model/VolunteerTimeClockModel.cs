@@ -93,8 +93,7 @@ namespace WelnoVo.Model
         public bool IsPunchedIn {
             get
             {
-                var isIn = !TimeIn.Equals(DateTime.MinValue);
-                return isIn;
+                return !TimeIn.Equals(DateTime.MinValue);
             }
         }
 
@@ -105,8 +104,7 @@ namespace WelnoVo.Model
         {
             get
             {
-                var isOut = !TimeOut?.Equals(DateTime.MinValue) ?? false;
-                return isOut;
+                return !TimeOut?.Equals(DateTime.MinValue) ?? false;
             }
         }
 
