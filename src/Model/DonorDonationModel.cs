@@ -58,9 +58,9 @@ namespace WelnoVo.Model
         public DonorDonationModel()
         {
         }
-        public DonorDonationModel(DonorDonationModel DonorDonationModel)
+        public DonorDonationModel(DonorDonationModel theDonorDonationModel)
         {
-            DonorDonationModel = DonorDonationModel ?? new DonorDonationModel();
+            theDonorDonationModel = theDonorDonationModel ?? new DonorDonationModel();
             var properties = typeof(DonorDonationModel).GetProperties()
     .Where(x => x.CanRead && x.CustomAttributes.All(y => !Equals(y.AttributeType.FullName, typeof(PropInfoIgnore).ToString())))
     .ToList();
@@ -69,7 +69,7 @@ namespace WelnoVo.Model
             {
                 if (theProperty.CanRead && theProperty.CanWrite)
                 {
-                    object dProposed = theProperty.GetValue(DonorDonationModel, null);
+                    object dProposed = theProperty.GetValue(theDonorDonationModel, null);
                     object dCurrent = theProperty.GetValue(this, null);
 
                     if (!Equals(dProposed, dCurrent))
