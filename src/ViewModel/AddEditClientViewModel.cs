@@ -774,7 +774,7 @@ namespace WelnoVo.ViewModel
                 SessionID = App.SessionID,
                 UserID = App.CurrentUser.UserID,
                 ClientID = Client.ClientID,
-                EventTypeID = 6,
+                EventTypeID = (int)EventTypes.NOTE,
                 ActivityTypeID = -1,
                 Content = NewClientNote,
                 ActualDate = DateTime.Now,
