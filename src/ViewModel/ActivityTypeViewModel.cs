@@ -131,10 +131,7 @@ namespace WelnoVo.ViewModel
 
         private bool CheckIfHasChanges()
         {
-            var s1 = ActivityType?.ToString();
-            var s2 = myOriginalActivityType?.ToString();
-            bool areSame = Equals(s1, s2);
-            return !areSame;
+            return !Equals(ActivityType?.ToString(), myOriginalActivityType?.ToString());
         }
 
         private bool RequiredFieldsValidated()
@@ -153,10 +150,7 @@ namespace WelnoVo.ViewModel
 
         public bool ConfirmCloseWithChanges()
         {
-            var s1 = ActivityType?.ToString();
-            var s2 = myOriginalActivityType?.ToString();
-            bool areSame = Equals(s1, s2);
-            if (areSame)
+            if (Equals(ActivityType?.ToString(), myOriginalActivityType?.ToString()))
             {
                 // No changes -- it is ok to close the window without asking for confirmation
                 return true;
@@ -165,12 +159,9 @@ namespace WelnoVo.ViewModel
 
             // When there are changes, ask the user if they want to discard all changes and close the window
 
-            var msg = App.ShowMessageBox("Close Without Saving?",
+            return App.ShowMessageBox("Close Without Saving?",
                 "Oops, it looks like there are unsaved changes. Are you sure you want to close the window?\n\nAll changes will be lost.",
-                MessageBoxImage.Question, MessageBoxButton.YesNo);
-
-            var retVal = msg == MessageBoxResult.Yes;
-            return retVal;
+                MessageBoxImage.Question, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
         private bool IsSaved(ActivityTypeModel theActivityType)
