@@ -21,7 +21,7 @@ namespace WelnoVo.ViewModel
         public string SelectedClient { get { return mySelectedClient; } set { mySelectedClient = value; if (!String.IsNullOrEmpty(mySelectedClient)) { ActivityLog.ClientID = myClient.ClientID; } OnPropertyChanged(nameof(SelectedClient)); } }
         public int SelectedClientIndex { get { return mySelectedClientIndex; } set { mySelectedClientIndex = value; OnPropertyChanged(nameof(SelectedClientIndex)); } }
         public ActivityLogModel ActivityLog { get { return myActivityLog; } set { myActivityLog = value; OnPropertyChanged(nameof(ActivityLog)); } }
-        public bool IsNew { get { return myIsNewCheckIn; } set { myIsNewCheckIn = value; OnPropertyChanged(nameof(IsNew)); } }
+        public bool IsNew { get { return myIsNewNote; } set { myIsNewNote = value; OnPropertyChanged(nameof(IsNew)); } }
 
 
         public List<string> ActivityTypes { get { return myActivityTypes; } set { myActivityTypes = value; OnPropertyChanged(nameof(ActivityTypes)); } }
@@ -37,7 +37,7 @@ namespace WelnoVo.ViewModel
         private int mySelectedClientIndex;
         private ActivityLogModel myOriginalActivityLog;
         private ActivityLogModel myActivityLog;
-        private bool myIsNewCheckIn;
+        private bool myIsNewNote;
         private List<string> myActivityTypes;
         private string mySelectedActivityType;
         private string myNoteDisplayDate;
