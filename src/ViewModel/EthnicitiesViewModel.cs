@@ -306,15 +306,15 @@ namespace WelnoVo.ViewModel
           // Hang on to current position
           var savedIndex = this.SelectedEthnicityIndex;
 
-          foreach (var dontationType in theIncomingEthnicities)
+          foreach (var ethnicity in theIncomingEthnicities)
           {
             // Remove target object if it exists.
-            if (this.myEthnicitiesCache.Any(x => x.EthnicityID == dontationType.EthnicityID))
-              myEthnicitiesCache.Remove(myEthnicitiesCache.First(x => x.EthnicityID == dontationType.EthnicityID));
+            if (this.myEthnicitiesCache.Any(x => x.EthnicityID == ethnicity.EthnicityID))
+              myEthnicitiesCache.Remove(myEthnicitiesCache.First(x => x.EthnicityID == ethnicity.EthnicityID));
 
             // If not deleting, it's new or updated so add it to the cache
             if (!theIsDeleted)
-              myEthnicitiesCache.Add(dontationType);
+              myEthnicitiesCache.Add(ethnicity);
           }
 
           this.RefreshEthnicities();
