@@ -401,7 +401,7 @@ namespace WelnoVo.ViewModel
 
                     myDonationTypeCache = await SystemDataController.Instance.GetAllDonationTypesAsync();
 
-                    donationTypes.Add($"{"All"} ({myDonationsCache.Count})");
+                    donationTypes.Add($"{Common.Constants.ALL} ({myDonationsCache.Count})");
                     foreach (DonationTypeModel donationType in myDonationTypeCache)
                     {
                         donationTypes.Add(GetDonationTypeDescriptionWithCount(donationType));
@@ -435,7 +435,7 @@ namespace WelnoVo.ViewModel
             // If there are less than 100 donations in total, select all.
             if (string.IsNullOrEmpty(theDonationType) && myDonationsCache.Count < 100)
             {
-                SelectedDonationType = $"{"All"} ({myDonationsCache.Count})";
+                SelectedDonationType = $"{Common.Constants.ALL} ({myDonationsCache.Count})";
                 SelectedDonationIndex = 0;
                 return;
             }
@@ -487,7 +487,7 @@ namespace WelnoVo.ViewModel
         {
             // All
             theSelectedDonationType = string.IsNullOrEmpty(theSelectedDonationType) ? SelectedDonationType : theSelectedDonationType;
-            if (theSelectedDonationType.StartsWith($"{"All"} ("))
+            if (theSelectedDonationType.StartsWith($"{Common.Constants.ALL} ("))
             {
                 return myDonationsCache;
             }
