@@ -443,9 +443,9 @@ namespace WelnoVo.ViewModel
         /// </summary>
         private void LogDeletedItems()
         {
-            foreach (var _theDonationTypes in SelectedDonationTypes)
+            foreach (var _donationType in SelectedDonationTypes)
             {
-                App.AddAuditEntry("Donation Type DELETED", _theDonationTypes.ToString(), "No Data");
+                App.AddAuditEntry("Donation Type DELETED", _donationType.ToString(), "No Data");
             }
         }
 
