@@ -224,9 +224,8 @@ namespace WelnoVo.ViewModel
         /// <returns></returns>
         private async Task LoadDonationsAsync()
         {
-            List<DonationModel> _donations = await DonorController.Instance.GetAllDonationsAsync()
+            myDonations = await DonorController.Instance.GetAllDonationsAsync()
                 .ConfigureAwait(false);
-            myDonations = _donations;
         }
 
         /// <summary>

@@ -287,8 +287,7 @@ namespace WelnoVo.ViewModel
     private async Task LoadEthnicitiesInUseAsync()
     {
       // ASYNC - initiate async process (IO bound process)
-      var returnData = await SystemDataController.Instance.GetEthnicitiesInUseAsync().ConfigureAwait(false);
-      this.myEthnicitiesInUse = returnData;
+      this.myEthnicitiesInUse = await SystemDataController.Instance.GetEthnicitiesInUseAsync().ConfigureAwait(false);
     }
 
     /// <summary>
