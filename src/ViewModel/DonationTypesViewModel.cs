@@ -224,9 +224,8 @@ namespace WelnoVo.ViewModel
         /// <returns></returns>
         private async Task LoadDonationsAsync()
         {
-            List<DonationModel> _donations = await DonorController.Instance.GetAllDonationsAsync()
+            myDonations = await DonorController.Instance.GetAllDonationsAsync()
                 .ConfigureAwait(false);
-            myDonations = _donations;
         }
 
         /// <summary>
@@ -443,9 +442,9 @@ namespace WelnoVo.ViewModel
         /// </summary>
         private void LogDeletedItems()
         {
-            foreach (var _theDonationTypes in SelectedDonationTypes)
+            foreach (var _donationType in SelectedDonationTypes)
             {
-                App.AddAuditEntry("Donation Type DELETED", _theDonationTypes.ToString(), "No Data");
+                App.AddAuditEntry("Donation Type DELETED", _donationType.ToString(), "No Data");
             }
         }
 

@@ -287,8 +287,7 @@ namespace WelnoVo.ViewModel
     private async Task LoadEthnicitiesInUseAsync()
     {
       // ASYNC - initiate async process (IO bound process)
-      var returnData = await SystemDataController.Instance.GetEthnicitiesInUseAsync().ConfigureAwait(false);
-      this.myEthnicitiesInUse = returnData;
+      this.myEthnicitiesInUse = await SystemDataController.Instance.GetEthnicitiesInUseAsync().ConfigureAwait(false);
     }
 
     /// <summary>
@@ -306,15 +305,15 @@ namespace WelnoVo.ViewModel
           // Hang on to current position
           var savedIndex = this.SelectedEthnicityIndex;
 
-          foreach (var dontationType in theIncomingEthnicities)
+          foreach (var ethnicity in theIncomingEthnicities)
           {
             // Remove target object if it exists.
-            if (this.myEthnicitiesCache.Any(x => x.EthnicityID == dontationType.EthnicityID))
-              myEthnicitiesCache.Remove(myEthnicitiesCache.First(x => x.EthnicityID == dontationType.EthnicityID));
+            if (this.myEthnicitiesCache.Any(x => x.EthnicityID == ethnicity.EthnicityID))
+              myEthnicitiesCache.Remove(myEthnicitiesCache.First(x => x.EthnicityID == ethnicity.EthnicityID));
 
             // If not deleting, it's new or updated so add it to the cache
             if (!theIsDeleted)
-              myEthnicitiesCache.Add(dontationType);
+              myEthnicitiesCache.Add(ethnicity);
           }
 
           this.RefreshEthnicities();
