@@ -367,7 +367,7 @@ namespace WelnoVo.ViewModel.V3
             if (!SelectedClientCheckInItems.Any() || !SelectedClientCheckInItems.Any(x => x.ClientID == theClient.ClientID))
             {
                 // Check how long its been since the Client was created
-                if (theClient.CreateDate.CompareTo(DateTime.Now.AddDays(-int.Parse("90"))) < 0)
+                if (theClient.CreateDate.CompareTo(DateTime.Now.AddDays(-90)) < 0)
                 {
                     theClient.InactiveDayCount = Math.Round(GetDaysInactive(theClient), 0, MidpointRounding.ToEven);
                     theClient.IsInactive = true;
@@ -379,7 +379,7 @@ namespace WelnoVo.ViewModel.V3
             }
             else // Client has CheckIns
             {
-                var completedCheckIns = SelectedClientCheckInItems.Where(x => x.ActualDate.CompareTo(DateTime.Now.AddDays(-int.Parse("90"))) >= 0).ToList();
+                var completedCheckIns = SelectedClientCheckInItems.Where(x => x.ActualDate.CompareTo(DateTime.Now.AddDays(-90)) >= 0).ToList();
                 theClient.IsInactive = !completedCheckIns.Any();
 
                 if (!theClient.IsInactive)
@@ -438,20 +438,18 @@ namespace WelnoVo.ViewModel.V3
 
         private ActivityLogModel GetCheckInLog()
         {
-            var activityLog = new ActivityLogModel()
+            return new ActivityLogModel()
             {
                 SystemID = App.AppConfig.SystemID,
                 SessionID = App.SessionID,
                 UserID = App.CurrentUser.UserID,
                 ClientID = SelectedSearchClient.ClientID,
-                EventTypeID = 5,
+                EventTypeID = (int)EventTypes.CHECK_IN,
                 ActivityTypeID = SelectedClientCheckInItem == null ? 21 : SelectedClientCheckInItem.ActivityTypeID,
                 Content = SelectedSearchClient.FullName + " checked in.",
                 ActualDate = DateTime.Now,
                 CreateDate = DateTime.Now
             };
-
-            return activityLog;
         }
 
         public void UpdateProperties()
