@@ -39,13 +39,13 @@ namespace WelnoVo.ViewModel
 
         #region MultiSelect Filter
 
-        private ObservableCollection<EthnicityModel> myEthnicityIDs;
+        private ObservableCollection<EthnicityModel> myEthnicities;
         public ObservableCollection<EthnicityModel> Ethnicities
         {
-            get { return myEthnicityIDs; }
+            get { return myEthnicities; }
             set
             {
-                myEthnicityIDs = value;
+                myEthnicities = value;
                 OnPropertyChanged(nameof(Ethnicities));
             }
         }
@@ -927,9 +927,9 @@ namespace WelnoVo.ViewModel
         {
             //From Date default
 
-            DateTime lastWeek = DateTime.Now.AddDays(-30);
-            SelectedFromValue = lastWeek.Month.GetMonthName();
-            SelectedFromYearValue = lastWeek.Year.ToString();
+            DateTime lastMonth = DateTime.Now.AddDays(-30);
+            SelectedFromValue = lastMonth.Month.GetMonthName();
+            SelectedFromYearValue = lastMonth.Year.ToString();
 
             //To Date Default
 

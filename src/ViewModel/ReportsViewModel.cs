@@ -76,7 +76,7 @@ namespace WelnoVo.ViewModel
         #endregion
 
         #region Constructors
-        public ReportsViewModel(Window theWindow, string theString) : base(theWindow, theString)
+        public ReportsViewModel(Window theWindow, string theTitle) : base(theWindow, theTitle)
         {
             this.Init();
         }

@@ -14,16 +14,16 @@ namespace WelnoVo.ViewModel.Helpers
     {
         private static Lazy<VolunteerTimeClockEntrySearchHelper> myLazy = new Lazy<VolunteerTimeClockEntrySearchHelper>();
         public static VolunteerTimeClockEntrySearchHelper Instance { get { return myLazy.Value; } }
-        private List<VolunteerTimeClockModel> myVolunteers;
+        private List<VolunteerTimeClockModel> myTimeClockEntries;
         private static SearchVolunteerTimeClockEntryHelper mySearchHelper = new SearchVolunteerTimeClockEntryHelper();
 
         public async Task RefreshTimeClockEntries(Action<List<VolunteerTimeClockModel>> theCallback)
         {
             var cloudData = await VolunteerController.Instance.GetAllTimeClockEntriesAsync().ConfigureAwait(false);
 
-            myVolunteers = cloudData;
+            myTimeClockEntries = cloudData;
 
-            theCallback?.Invoke(myVolunteers);
+            theCallback?.Invoke(myTimeClockEntries);
         }
 
         public List<VolunteerTimeClockModel> LoadFilteredTimeClockEntries(SearchHelperParams<VolunteerTimeClockModel> theSearchParams)
