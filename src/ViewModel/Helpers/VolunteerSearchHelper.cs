@@ -19,9 +19,7 @@ namespace WelnoVo.ViewModel.Helpers
 
         public async Task RefreshVolunteersAsync(Action<List<VolunteerModel>> theCallback)
         {
-            var cloudData = await VolunteerController.Instance.GetAllVolunteersAsync().ConfigureAwait(false);
-
-            myVolunteers = cloudData;
+            myVolunteers = await VolunteerController.Instance.GetAllVolunteersAsync().ConfigureAwait(false);
 
             theCallback?.Invoke(myVolunteers);
         }

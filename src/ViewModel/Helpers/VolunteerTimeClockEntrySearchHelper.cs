@@ -19,9 +19,7 @@ namespace WelnoVo.ViewModel.Helpers
 
         public async Task RefreshTimeClockEntries(Action<List<VolunteerTimeClockModel>> theCallback)
         {
-            var cloudData = await VolunteerController.Instance.GetAllTimeClockEntriesAsync().ConfigureAwait(false);
-
-            myTimeClockEntries = cloudData;
+            myTimeClockEntries = await VolunteerController.Instance.GetAllTimeClockEntriesAsync().ConfigureAwait(false);
 
             theCallback?.Invoke(myTimeClockEntries);
         }
